@@ -1,0 +1,70 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class Lift : MonoBehaviour
+{
+	public Transform platform;
+
+	[NonSerialized]
+	public static Lift[] lifts;
+
+	public virtual void Start()
+	{
+		Lift.Register(this);
+	}
+
+	public static void Register(Lift lift)
+	{
+		if (Lift.lifts == null) Lift.lifts = new Lift[32];
+		for (int i = 0; i < Lift.lifts.Length; i++) {
+			if (!Lift.lifts[i]) {
+				Lift.lifts[i] = lift;
+				break;
+			}
+		}
+	}
+
+	public static Lift GetLift(Vector3 pos)
+	{
+		foreach (Lift lift in Lift.lifts) {
+			if (lift) {
+				Vector3 vector = lift.platform.position - pos;
+				vector.y = 0f;
+				if (vector.sqrMagnitude < 64) return lift;
+			}
+		}
+		return null;
+	}
+
+	public virtual float GetH()
+	{
+		return this.platform.position.y;
+	}
+
+	public virtual System.Collections.IEnumerator Move(float h)
+	{
+		h += 0.1f;
+		if (this.platform.position.y < h) {
+			while (this.platform.position.y < h) {
+				float num = this.platform.position.y + Time.deltaTime * 15f;
+				Vector3 position = this.platform.position;
+				position.y = num;
+				this.platform.position = position;
+				yield return null;
+			}
+		} else if (this.platform.position.y > h) {
+			while (this.platform.position.y > h) {
+				float num2 = this.platform.position.y - Time.deltaTime * 15f;
+				Vector3 position2 = this.platform.position;
+				position2.y = num2;
+				this.platform.position = position2;
+				yield return null;
+			}
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,134 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public partial class MUI_multipage_text : MonoBehaviour
+{
+	public int maxLines;
+
+	public bool activateOnStart;
+
+	public bool resetOnOpen;
+
+	public bool closeOnEnd;
+
+	public bool translate;
+
+	public GameObject buttonClose;
+
+	public GameObject buttonNext;
+
+	public GameObject buttonPrev;
+
+	public TextMesh text;
+
+	private string[] lines;
+
+	private int lineToShow;
+
+	private bool textPosOrgInitialized;
+
+	private Vector3 textPosOrg;
+
+	private TextAnchor anchorOrg;
+
+	private TextAlignment alignmentOrg;
+
+	public MUI_multipage_text()
+	{
+		maxLines = 12;
+	}
+
+	public virtual void Awake()
+	{
+		if (!text) text = (TextMesh)this.GetComponent(typeof(TextMesh));
+	}
+
+	public virtual void Start()
+	{
+		if (activateOnStart) SetTextInternal(this.text.text);
+	}
+
+	public virtual void OnEnable()
+	{
+		if (resetOnOpen) {
+			lineToShow = 0;
+			if (lines != null) ShowLines();
+		}
+	}
+
+	public virtual void PrepareText(string t)
+	{
+		if (!text) text = (TextMesh)gameObject.GetComponent(typeof(TextMesh));
+		SetTextInternal(t);
+	}
+
+	public virtual void CloseNow()
+	{
+		gameObject.SetActive(false);
+	}
+
+	private void ShowLines()
+	{
+		string text = string.Empty;
+		int num = Mathf.Min(this.lines.Length, this.lineToShow + maxLines);
+		bool flag = false;
+		bool flag2 = false;
+		int i = lineToShow;
+		for (; i < num; i++) {
+			if ((i == lineToShow || i == num - 1) && IsEmpty(lines[i])) {
+				continue;
+			}
+			if (lines[i] == "<page_break>") {
+				if (i > lineToShow) {
+					i++;
+					break;
+				}
+				flag2 = true;
+			} else {
+				int num2 = lines[i].IndexOf("<center>");
+				if (num2 >= 0) {
+					lines[i] = lines[i].Substring(0, num2) + lines[i].Substring(num2 + "<center>".Length);
+					flag = true;
+				}
+				if (i != lineToShow && !flag2) text = text + "\n";
+				flag2 = false;
+				text = text + lines[i];
+			}
+		}
+		lineToShow = i;
+		this.text.text = text;
+		if (!textPosOrgInitialized) {
+			textPosOrgInitialized = true;
+			textPosOrg = this.text.gameObject.transform.localPosition;
+			anchorOrg = this.text.anchor;
+			alignmentOrg = this.text.alignment;
+		}
+		this.text.anchor = !flag ? anchorOrg : TextAnchor.UpperCenter;
+		float num3 = !flag ? textPosOrg.x : 0f;
+		Vector3 textPos = this.text.gameObject.transform.localPosition;
+		textPos.x = num3;
+		this.text.gameObject.transform.localPosition = textPos;
+		this.text.alignment = !flag ? alignmentOrg : TextAlignment.Center;
+		this.buttonNext.SetActive(false);
+		if (lineToShow < this.lines.Length) buttonNext.SetActive(true);
+		else if (buttonClose) buttonClose.SetActive(true);
+		if (buttonPrev) buttonPrev.SetActive(lineToShow > maxLines);
+	}
+
+	public virtual void Next()
+	{
+		if (lineToShow < this.lines.Length) ShowLines();
+		else if (closeOnEnd) CloseNow();
+	}
+
+	public virtual void Prev()
+	{
+		this.lineToShow = Mathf.Max(this.lineToShow - (2 * maxLines), 0);
+		ShowLines();
+	}
+
+	public virtual void Main()
+	{
+	}
+}

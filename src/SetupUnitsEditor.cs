@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEditor;
+using System;
+
+[Serializable]
+public class SetupUnitsEditor : MonoBehaviour{
+	
+	
+	//=============================================================
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+using Boo.Lang.Runtime;
+using System.Collections;
+using System;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class ShowIfUpgrade : MonoBehaviour
+{
+	public eUpgrade upgrade;
+	public int unitsCount;
+	private UParam par;
+	private float time;
+	
+	public virtual void Awake()
+	{
+		if (upgrade == eUpgrade.none) UnityEngine.Object.Destroy(this); else Show(false);
+	}
+	
+	public virtual void Update()
+	{
+		if (time > Time.time) return;
+		time = Time.time + 1f;
+		if (!par) par = Upgrades.GetParam((int)upgrade);
+		if (par)
+		{
+			Show(par.GetVal() > 0 && par.GetUnitsCount() >= unitsCount);
+		}
+	}
+	
+	public virtual void Show(bool v)
+	{
+		IEnumerator tempEnum1 = UnityRuntimeServices.GetEnumerator(transform);
+		IEnumerator e = tempEnum1;
+		while (e.MoveNext())
+		{
+			object o = e.Current;
+			if (!(o is Transform)) o = RuntimeServices.Coerce(o, typeof(Transform));
+			Transform tr = (Transform)o;
+			tr.gameObject.SetActive(v);
+			UnityRuntimeServices.Update(e, tr);
+		}
+	}
+}

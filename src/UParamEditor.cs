@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class UParamEditor : MonoBehaviour
+{
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class UnitPlace : MonoBehaviour 
+{
+ public void Start () 
+ {}
+ 
+ public void Update () 
+ {}
+}
