@@ -25,6 +25,7 @@ public enum eField
 	hillsRich,
 	hillsEmpty,
 	forestSmall,
+	towerRuin,
 }
 
 [System.Serializable]
@@ -116,6 +117,7 @@ public enum eScroll
 	mindControl, // 16
 	golem_stone, // 17
 	golem_lava, // 18
+	AttackDirect,
 	
 	___POTIONS___ = 100,
 	

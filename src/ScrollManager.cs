@@ -32,7 +32,7 @@ public class ScrollManager : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		castRange = Upgrades.GetParam (Upgrades.eParam.callNecromancerRange).GetVal () + 4;
+		castRange = Upgrades.GetParam ((int)eUpgrade.human_ScrollRange).GetVal () + 4;
 	}
 	
 	// a bunch of helperfunctions
@@ -82,7 +82,7 @@ public class ScrollManager : MonoBehaviour
 					txt += "\n" + Trl.Get ("tCastRemaining") + " " + casterUnit.castCount;
 					instance.phase = 1;
 					// now we need to distinguish between gruond magic (fireball) and unit magic (heal)
-					if (sParam.id >= eScroll.fountSmall) {
+					if (sParam.id >= eScroll.healing_50) {
 						txt += "\n\n" + Trl.Get ("tTapUnitToDrink");						
 					} else {
 						if (sParam.castOn == eCastPlace.anywhere || sParam.castOn == eCastPlace.emptyGround) {
@@ -243,32 +243,32 @@ public class ScrollManager : MonoBehaviour
 		case (int)eScroll.AttackDirect:
 			selectedUnit.Hit (sParam.damage, null);
 			break;
-		case (int)eScroll.fountSmall:
+		case (int)eScroll.healing_50:
 			selectedUnit.Heal (50);
 			break;
-		case (int)eScroll.fountMedium:
+		case (int)eScroll.healing_100:
 			selectedUnit.Heal (100);
 			break;
-		case (int)eScroll.fountBig:
+		case (int)eScroll.healing_200:
 			selectedUnit.Heal (200);
 			break;
-		case (int)eScroll.boilIII:
-		case (int)eScroll.flee:
-		case (int)eScroll.wall:
-		case (int)eScroll.trap:
+		case (int)eScroll.spawn_Skeletons:
+		case (int)eScroll.spawn_SkeletonsArchers:
+		case (int)eScroll.golem_stone:
+		case (int)eScroll.golem_lava:
 			Instantiate (sParam.prefab, selectedHex.transform.position, Quaternion.identity);
 			break;
-		case (int)eScroll.boil:
+		case (int)eScroll.rage:
 			selectedUnit.SetParty (eParty.rage);
 			selectedUnit.viewRange = 55;
 			break;
-		case (int)eScroll.list:
+		case (int)eScroll.mindControl:
 			selectedUnit.SetParty (eParty.player);
 			break;
-		case (int)eScroll.boilFire:
+		case (int)eScroll.fireRain:
 			StartCoroutine(DeployRangeSpell (sParam.prefab, selectedHex.transform.position, 100));
 			break;
-		case (int)eScroll.boilLightning:
+		case (int)eScroll.storm:
 			StartCoroutine(DeployDirectSpell (sParam.prefab, selectedHex.transform.position, 40));
 			break;
 		}

@@ -10,7 +10,7 @@ public class UnitLoader : MonoBehaviour
 		var units = new GameObject[308];
 		var count = 0;
 		var racePrefix = Player.GetCurrentRacePrefix();
-		for (var i = eUpgrade.human_ShieldBearer; i < eUpgrade.human_end; i++)
+		for (var i = eUpgrade.human_ShieldBearer; i < eUpgrade.num; i++)
 		{
 			if (i == eUpgrade.human_Hero1) continue;
 			var param = Upgrades.GetParam((int)i);

@@ -2,20 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public enum eAct {
-  none,
-  captureField,
-  startAlliance,
-  breakAlliance,
-  searchMinerals,
-  cutForest,
-  buildMine,
-  buildVillage,
-  buildTown,
-  buildCapitol,
-  buildCastle
-}
-
 [System.Serializable]
 public class WorldManager : MonoBehaviour {
 	public eNation ourNation;
@@ -110,21 +96,21 @@ public class WorldManager : MonoBehaviour {
 
     if (aNation == ourNation) {
       switch(aField) {
-      case (int) eField.forestCutted:
+      case (int) eField.forestSmall:
       case (int) eField.forest:
         action = eAct.cutForest;
         WorldmapWindows.Show(Trl.GetFormat("tCutForest", ""+Worldmap.nIncome[aField], ""+cutForestIncome), true);
         break;
       case (int) eField.empty: {
         bool bEnough = Player.GetGold() >= buildVillagePrice;
-        WorldmapWindows.Show(Trl.GetFormat("tBuildVillage", ""+Worldmap.nIncome[(int)eField.people], ""+buildVillagePrice)+ 
+        WorldmapWindows.Show(Trl.GetFormat("tBuildVillage", ""+Worldmap.nIncome[(int)eField.village], ""+buildVillagePrice)+ 
           (bEnough ? "\n"+Trl.Get("tBuildQuestion") : "" ), bEnough);
         }
         action = eAct.buildVillage;
         break;
-      case (int) eField.people: {
+      case (int) eField.village: {
         bool bEnough = Player.GetGold() >= buildTownPrice;
-        WorldmapWindows.Show(Trl.GetFormat("tBuildTown", ""+Worldmap.nIncome[(int)eField.people], ""+Worldmap.nIncome[(int)eField.town], ""+buildTownPrice)+ 
+        WorldmapWindows.Show(Trl.GetFormat("tBuildTown", ""+Worldmap.nIncome[(int)eField.village], ""+Worldmap.nIncome[(int)eField.town], ""+buildTownPrice)+ 
           (bEnough ? "\n"+Trl.Get("tBuildQuestion") : "" ), bEnough);
         }
         action = eAct.buildTown;
@@ -156,7 +142,7 @@ public class WorldManager : MonoBehaviour {
         break;
       case (int) eField.hillsEmpty: {
         bool bEnough = Player.GetGold() >= buildMinePrice;
-        WorldmapWindows.Show(Trl.GetFormat("tBuildMine", ""+Worldmap.nIncome[(int)eField.mountainMine], ""+buildMinePrice)+
+        WorldmapWindows.Show(Trl.GetFormat("tBuildMine", ""+Worldmap.nIncome[(int)eField.mine], ""+buildMinePrice)+
           (bEnough ? "\n"+Trl.Get("tBuildQuestion") : "" ), bEnough);
         }
         action = eAct.buildMine;
@@ -279,12 +265,12 @@ public class WorldManager : MonoBehaviour {
       break;
     case eAct.buildMine:
       Player.AddGold(-buildMinePrice);
-      Worldmap.SetField(aPos, (int)eField.mountainMine);
+      Worldmap.SetField(aPos, (int)eField.mine);
       WorldmapHex.UpdateNow();
       break;
     case eAct.buildVillage:
       Player.AddGold(-buildVillagePrice);
-      Worldmap.SetField(aPos, (int)eField.people);
+      Worldmap.SetField(aPos, (int)eField.village);
       WorldmapHex.UpdateNow();
       break;
     case eAct.buildCastle:
@@ -305,7 +291,7 @@ public class WorldManager : MonoBehaviour {
     case eAct.cutForest:
       Player.AddGold(cutForestIncome);
       if (Worldmap.GetField(aPos) == eField.forest)
-        Worldmap.SetField(aPos, (int)eField.forestCutted);
+        Worldmap.SetField(aPos, (int)eField.forestSmall);
       else
         Worldmap.SetField(aPos, (int)eField.empty);
       WorldmapHex.UpdateNow();      

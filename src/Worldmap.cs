@@ -1,42 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum eField {
-  empty,
-  mountain,
-  forest,
-  hills,
-
-  grass,
-  people,
-  
-  town,
-  castle,
-  mountainMine,
-  capitol,
-  
-  hillsEmpty = 11,
-  
-  towerRuin,
-  
-  forestCutted,
-
-  num
-}
-
-public enum eNation {
-  none,
-  human1,
-  human2,
-  human3,
-  human4,
-  
-  neutral,
-
-  num
-}
-
-
 [System.Serializable]
 public class Worldmap : Map {
 
