@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class IAPSku
+{
+	public const string prefix = "iap.";
+}
