@@ -90,6 +90,12 @@ public class UI_Chest : MonoBehaviour
 		}
 	}
 
+	public virtual void Close()
+	{
+		window.SetActive(false);
+		hideUI.SetActive(true);
+	}
+
 	public virtual void Main()
 	{
 	}
