@@ -41,7 +41,11 @@ public static class BattleLevel
 	public static GameObject Obj(string name, GameObject parent = null, string layer = null)
 	{
 		GameObject go = new GameObject(name);
-		if (parent) go.transform.parent = parent.transform;
+		if (parent)
+		{
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
+		}
 		go.layer = layer != null ? LayerMask.NameToLayer(layer) : parent ? parent.layer : 0;
 		return go;
 	}
@@ -137,6 +141,7 @@ public static class BattleLevel
 		managers.AddComponent<KeyboardShortcuts>();
 		KeyboardControl keys = managers.AddComponent<KeyboardControl>();
 		managers.AddComponent<ScrollManager>().hex2red = Hex("Hex2Red", "hexScroll");
+		managers.GetComponent<ScrollManager>().hex2red.SetActive(false);
 
 		GameObject fightGo = Obj("FightManager");
 		fight = fightGo.AddComponent<FightManager>();
@@ -239,6 +244,7 @@ public static class BattleLevel
 	{
 		EngineHost.FreshStart(dataPath);
 		EngineHost.RegisterLevel(Name, build ?? Build);
+		Player.Init();
 		Player.SetCurrentMission(Name);
 		EngineHost.LoadLevel(Name);
 		EngineHost.RunUntil(() => fight.newTurnWindow.activeSelf, 10);

@@ -24,6 +24,7 @@ public static class Resources {
 	static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 	internal static void Reset() => cache.Clear();
 	public static Object Load(string path) {
+		if (string.IsNullOrEmpty(path)) return null;
 		if (cache.TryGetValue(path, out var o)) return o;
 		if (!loading.Add(path)) { Debug.LogError("Resources: " + path + " refers to itself"); return null; }
 		try { o = Read(path); } finally { loading.Remove(path); }
