@@ -140,7 +140,7 @@ public class WorldManager : MonoBehaviour {
         }
         action = eAct.buildCastle;
         break;
-      case (int) eField.hillsEmpty: {
+      case (int) eField.hillsRich: {
         bool bEnough = Player.GetGold() >= buildMinePrice;
         WorldmapWindows.Show(Trl.GetFormat("tBuildMine", ""+Worldmap.nIncome[(int)eField.mine], ""+buildMinePrice)+
           (bEnough ? "\n"+Trl.Get("tBuildQuestion") : "" ), bEnough);

@@ -12,11 +12,11 @@ public class Worldmap : Map {
 	[System.NonSerialized]
 	public static int[] nRace = new int[] {0, 1,1,1, 4,4,4, 3,3,3, 2,2,2};
 	[System.NonSerialized]
-	public static int[] nIncome = new int[] {1, 0,    3, 1, 2, 5, 10, -10, 15, 20, 5,  0,  0, 2};
+	public static int[] nIncome = new int[] {1, 0,    3, 1, 2, 5, 10, -10, 15, 20, 5,  0,  0, 2, 0};
 	[System.NonSerialized]
 	public static int[] nBuild  = new int[] {1, 0,    3, 1, 0, 1, 0,   0,   0,  0,  0,  0,  1, 0};
 	[System.NonSerialized]
-	public static int[] canEnter= new int[] {1, 0,    1, 1, 1, 1, 1,   1,   1,  1,  0,  1,  1, 1};
+	public static int[] canEnter= new int[] {1, 0,    1, 1, 1, 1, 1,   1,   1,  1,  0,  1,  1, 1, 1};
 	[System.NonSerialized]
 	private static int[] nation;
 	[System.NonSerialized]

@@ -12,7 +12,7 @@ public class WorldmapHex : MonoBehaviour
 	[System.NonSerialized]
 	public static int[] canUpdate =
 		{
-			 1,  0,  1,  1, 0,  1,  1,  1, 1,  1, 0,  1,  1,  1
+			 1,  0,  1,  1, 0,  1,  1,  1, 1,  1, 0,  1,  1,  1, 0
 		};
 	
 	[System.NonSerialized]
