@@ -226,6 +226,8 @@ public class UI_Upgrades : MonoBehaviour
 		Player.AddGems(-Upgrades.GetParam(uid).UpgradePriceGem());
 		Player.AddUpgrade((eUpgrade)uid);
 		UpdateText();
+		UpdateDescriptionText();
+		UpdateDescriptionButtons();
 	}
 
 	public virtual void ClearAllUpgrades()

@@ -29,7 +29,7 @@ public class Window_KeyboardCustomization : MonoBehaviour
 	
 	void Start()
 	{
-		for(int i=0 ; i<System.Enum.GetValues(typeof(KbdShortcut)).Length ; i++)
+		for(int i=0 ; i<KeyboardShortcuts.GetCustomShortcutKeys().Length ; i++)
 		{
 			Vector3 pos = firstLine.transform.position;
 			pos.y += (nextLine.transform.position.y - firstLine.transform.position.y) * i;
