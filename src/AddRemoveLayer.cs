@@ -16,7 +16,7 @@ public class AddRemoveLayer : MonoBehaviour
 		MUI_Input.AddLayer(layerName);
 	}
 
-	public virtual void Disable()
+	public virtual void OnDisable()
 	{
 		MUI_Input.RemoveLayer(layerName);
 	}

@@ -144,6 +144,10 @@ public class TestingHelper : MonoBehaviour
     }
     public virtual void StepTestingMode()
     {
+        if (KeyboardShortcuts.GetKeyDown(KbdShortcut.Testing_NextResolution)) this.NextResolution();
+        if (KeyboardShortcuts.GetKeyDown(KbdShortcut.Testing_TakeScreenshot)) { this.PrepareScreenShotNum(false); this.TakeScreenshot(string.Empty); }
+        if (KeyboardShortcuts.GetKeyDown(KbdShortcut.Testing_TakeScreenshotAllRes)) { this.PrepareScreenShotNum(true); this.StartCoroutine(this.TakeScreenshotAllRes()); }
+        if (this.loadAllMissions) { this.loadAllMissions = false; this.StartCoroutine(this.LoadAllMissions()); }
     }
     public virtual void PrepareScreenShotNum(bool allRes)
     {
