@@ -36,7 +36,7 @@ public class CameraMove : MonoBehaviour
 
 	public void Update()
 	{
-		if (Input.GetMouseButtonDown(0)) canDrag = !MUI_Input.hitObject || (MUI_Input.hitObject.layer != LayerMask.NameToLayer("MUI") && MUI_Input.hitObject.layer != LayerMask.NameToLayer("baseElement"));
+		if (Input.GetMouseButtonDown(0)) canDrag = !MUI_Input.downUI && (!MUI_Input.hitObject || MUI_Input.hitObject.layer != LayerMask.NameToLayer("baseElement"));
 		if (LockCameraMove.activated) return;
 		if (MUI_Input.drag && canDrag)
 		{

@@ -573,6 +573,22 @@ public class FightManager : MonoBehaviour
 
 	public void  BuildHexesJoin()
 	{
+		if (selected == null || selected.party != eParty.player || !selected.CanDoSomething())
+		{
+			return;
+		}
+		Unit[] friends = UnitManager.GetUnitsInRange(selected.pos, 1, 1, selected.party, false, false);
+		if (friends == null)
+		{
+			return;
+		}
+		friends = System.Array.FindAll(friends, f => f.CanJoin(selected));
+		hexesJ = new GameObject[friends.Length];
+		for (int i = 0; i < friends.Length; i++)
+		{
+			hexesJ[i] = (GameObject)GameObject.Instantiate(hexJoin, friends[i].transform.position, hexJoin.transform.rotation);
+			hexesJ[i].SetActive(true);
+		}
 	}
 	
 	public void  BuildHexesMoveHeal()

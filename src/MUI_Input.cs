@@ -25,7 +25,7 @@ public class MUI_Input : MonoBehaviour
 	private bool pressed;
 	private Vector2 downPos;
 	private Vector2 lastPos;
-	private GameObject downUI;
+	[System.NonSerialized] public static GameObject downUI;
 
 	public void Awake()
 	{
@@ -57,6 +57,7 @@ public class MUI_Input : MonoBehaviour
 			downPos = lastPos = m;
 			hitObject = Raycast(m);
 			downUI = IsUI(hitObject) ? hitObject : null;
+			if (downUI) hitObject = null;
 		}
 		else if (pressed)
 		{
@@ -69,8 +70,9 @@ public class MUI_Input : MonoBehaviour
 			pressed = false;
 			bUp = true;
 			hitObjectUp = Raycast(m);
-			// a button of the UI (MUI layer) pressed and released without a drag gets "Click"
+			// a button of the UI (MUI layer) pressed and released without a drag gets "Click"; the UI keeps its presses from the game
 			if (!drag && downUI && downUI == hitObjectUp) downUI.SendMessage("Click", SendMessageOptions.DontRequireReceiver);
+			if (IsUI(hitObjectUp)) hitObjectUp = null;
 			downUI = null;
 		}
 	}

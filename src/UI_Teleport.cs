@@ -39,4 +39,10 @@ public class UI_Teleport : MonoBehaviour
 	{
 		inst.window.SetActive(false);
 	}
+
+	// the window's close and confirm buttons
+	public void Close()
+	{
+		Hide();
+	}
 }
