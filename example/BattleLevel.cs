@@ -102,6 +102,34 @@ public static class BattleLevel
 		return t;
 	}
 
+	// the game camera looking at a hex from the pivot that CameraMove moves, over a ground collider
+	public static GameObject Ground(Vector3 hex)
+	{
+		GameObject pivot = Obj("CameraPivot");
+		pivot.transform.position = Map.Cube2World(hex);
+		GameObject cam = Obj("Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>().orthographicSize = 40;
+		pivot.AddComponent<CameraMove>().cam = cam.transform;
+		GameObject ground = Obj("Ground", null, "ground");
+		ground.transform.position = new Vector3(100, -0.5f, 55);
+		ground.AddComponent<BoxCollider>().size = new Vector3(260, 1, 130);
+		return ground;
+	}
+
+	// the UI's root, seen by the UI camera that MUI_Input casts its rays from
+	public static GameObject UI()
+	{
+		GameObject ui = Obj("UI", null, "MUI");
+		ui.transform.position = new Vector3(0, 500, 0);
+		GameObject uiCam = Obj("MUI_Camera", ui);
+		uiCam.transform.localPosition = new Vector3(0, 0, -10);
+		uiCamera = uiCam.AddComponent<Camera>();
+		uiCamera.orthographicSize = 10;
+		uiCam.AddComponent<MUI_Input>().uiCamera = uiCamera;
+		return ui;
+	}
+
 	// Unity's part: the battle level's objects
 	public static void Build()
 	{
@@ -110,29 +138,12 @@ public static class BattleLevel
 
 	public static void Build(bool withUnits)
 	{
-		GameObject camPivot = Obj("CameraPivot");
-		camPivot.transform.position = Map.Cube2World(new Vector3(10, 10, -20));
-		GameObject cam = Obj("Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographicSize = 40;
-		camPivot.AddComponent<CameraMove>().cam = cam.transform;
-
-		GameObject ground = Obj("Ground", null, "ground");
-		ground.transform.position = new Vector3(100, -0.5f, 55);
-		ground.AddComponent<BoxCollider>().size = new Vector3(260, 1, 130);
-
+		Ground(new Vector3(10, 10, -20));
 		Map m = Obj("Map").AddComponent<Map>();
 		m.tex = MapTexture();
 		m.terrain = Visible("Terrain");
 		m.terrain.renderer.sharedMaterial = Resources.Load("Terrain/Teren_green") as Material;
-
-		GameObject ui = Obj("UI", null, "MUI");
-		ui.transform.position = new Vector3(0, 500, 0);
-		GameObject uiCam = Obj("UICamera", ui);
-		uiCam.transform.localPosition = new Vector3(0, 0, -10);
-		uiCamera = uiCam.AddComponent<Camera>();
-		uiCamera.orthographicSize = 10;
-		uiCam.AddComponent<MUI_Input>().uiCamera = uiCamera;
+		GameObject ui = UI();
 
 		GameObject managers = Obj("Managers");
 		managers.AddComponent<UnitManager>();

@@ -13,6 +13,11 @@ public class Dialogue : MonoBehaviour
 	public virtual void Awake()
 	{
 		inst = this;
+		Init();
+	}
+
+	protected void Init()
+	{
 		if (!window) window = gameObject;
 		if (!text) text = (TextMesh)GetComponentInChildren(typeof(TextMesh));
 		window.SetActive(false);
@@ -20,9 +25,13 @@ public class Dialogue : MonoBehaviour
 
 	public static void Show(string key)
 	{
-		if (!inst) return;
-		inst.text.text = Trl.Get(key);
-		inst.window.SetActive(true);
+		if (inst) inst.Open(key);
+	}
+
+	protected void Open(string key)
+	{
+		text.text = Trl.Get(key);
+		window.SetActive(true);
 	}
 
 	public static bool IsOpen()

@@ -1,47 +1,20 @@
 using UnityEngine;
 
-// A box with a text that stays until the player closes it (a button sends "Click" or "Close", or the back key).
+// A box with a text that stays until the player closes it, as a Dialogue does.
 [System.Serializable]
-public class MessageBox : MonoBehaviour
+public class MessageBox : Dialogue
 {
-	public GameObject window;
-	public TextMesh text;
-
 	[System.NonSerialized]
 	private static MessageBox inst;
 
-	public virtual void Awake()
+	public override void Awake()
 	{
 		inst = this;
-		if (!window) window = gameObject;
-		if (!text) text = (TextMesh)GetComponentInChildren(typeof(TextMesh));
-		window.SetActive(false);
+		Init();
 	}
 
-	public static void Show(string t)
+	public static new void Show(string t)
 	{
-		if (!inst) return;
-		inst.text.text = Trl.Get(t);
-		inst.window.SetActive(true);
-	}
-
-	public static bool IsVisible()
-	{
-		return inst && inst.window.activeSelf;
-	}
-
-	public virtual void Click()
-	{
-		Close();
-	}
-
-	public virtual void Close()
-	{
-		window.SetActive(false);
-	}
-
-	public virtual void Update()
-	{
-		if (window.activeSelf && Input.GetKeyDown(MUI_Input.backKeyCode)) Close();
+		if (inst) inst.Open(t);
 	}
 }

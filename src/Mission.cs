@@ -9,7 +9,6 @@ public class Mission : MonoBehaviour
 	public static int gold;
 	[System.NonSerialized]
 	private static Scrolls scrolls = new Scrolls();
-	private float time;
 
 	public void Awake()
 	{
@@ -39,8 +38,7 @@ public class Mission : MonoBehaviour
 	// the mission ends as Skirmish ends; Skirmish and Tutorial end their levels themselves
 	public void Update()
 	{
-		if (turn < 1 || UI_Victory.shown || Skirmish.skirmish || Tutorial.tutorial || time > Time.time) return;
-		time = Time.time + 1;
+		if (turn < 1 || UI_Victory.shown || Skirmish.skirmish || Tutorial.tutorial) return;
 		if (UnitManager.CountUnits(eParty.enemy) <= 0) UI_Victory.Victory();
 		else if (UnitManager.CountUnits(eParty.player) <= 0) UI_Victory.Defeat();
 	}

@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using static BattleLevel;
 
-// stands in for MUI's buttons that open or close a window (not among the game's scripts)
+// stands in for the scenes' buttons that open or close a window (not among the game's scripts)
 public class WindowButton : MonoBehaviour
 {
 	public GameObject open, close;
@@ -50,26 +50,11 @@ public static class BaseLevel
 
 	public static void Build()
 	{
-		GameObject pivot = Obj("CameraPivot");
-		pivot.transform.position = Map.Cube2World(new Vector3(10, 8, -18));
-		GameObject cam = Obj("Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographicSize = 40;
-		pivot.AddComponent<CameraMove>().cam = cam.transform;
-		GameObject ground = Obj("Ground", null, "ground");
-		ground.transform.position = new Vector3(100, -0.5f, 55);
-		ground.AddComponent<BoxCollider>().size = new Vector3(260, 1, 130);
+		Ground(new Vector3(10, 8, -18));
 		Map m = Obj("Map").AddComponent<Map>();
 		m.tex = MapTexture();
 		m.terrain = Visible("Terrain");
-
-		GameObject ui = Obj("UI", null, "MUI");
-		ui.transform.position = new Vector3(0, 500, 0);
-		GameObject uiCam = Obj("UICamera", ui);
-		uiCam.transform.localPosition = new Vector3(0, 0, -10);
-		uiCamera = uiCam.AddComponent<Camera>();
-		uiCamera.orthographicSize = 10;
-		uiCam.AddComponent<MUI_Input>().uiCamera = uiCamera;
+		GameObject ui = UI();
 
 		GameObject managers = Obj("Managers");
 		managers.AddComponent<UnitManager>();

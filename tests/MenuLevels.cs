@@ -28,13 +28,8 @@ public static class MenuLevels
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0, 0, -10);
 		cam.AddComponent<Camera>().orthographicSize = 10;
-		GameObject u = BattleLevel.Obj("UI", null, "MUI");
-		u.transform.position = new Vector3(0, 500, 0);
-		GameObject uc = BattleLevel.Obj("MUI_Camera", u);
-		uc.transform.localPosition = new Vector3(0, 0, -10);
-		ui = uc.AddComponent<Camera>();
-		ui.orthographicSize = 10;
-		uc.AddComponent<MUI_Input>().uiCamera = ui;
+		GameObject u = BattleLevel.UI();
+		ui = BattleLevel.uiCamera;
 		BattleLevel.Visible("Fade", u).AddComponent<MUI_Fade>();
 		BattleLevel.Obj("LoadPlayer").AddComponent<LoadPlayerPrefab>();
 		MessageBox mb = BattleLevel.Obj("MessageBox", u).AddComponent<MessageBox>();

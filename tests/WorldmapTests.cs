@@ -3,19 +3,11 @@ using UnityEngine;
 using Xunit;
 using static BattleLevel;
 
-// stands in for the scene's part that closes a world-map window when one of its buttons is clicked
-public class CloseWindowOnClick : MonoBehaviour
-{
-	public GameObject window;
-	void Click() { window.SetActive(false); }
-}
-
 public class WorldmapTests
 {
 	// fields by row y (x across): . empty f forest s small forest h hills v village t town c capitol m mountains r tower ruin
 	static string[] fields = { "mmmmmmmm", "m.rhhr.m", "m.cf...m", "mtvs...m", "m......m", "m......m", "m....vvm", "mmmmmmmm" };
 	static string[] nations = { "", "..111", ".111", ".111", "", "", ".....22", "" };
-	static Camera ui;
 	static GameObject yes, endTurn, question, info;
 	static WorldmapHex[] hexes;
 	static Worldmap wm;
@@ -25,24 +17,9 @@ public class WorldmapTests
 
 	static void Build()
 	{
-		GameObject pivot = Obj("CameraPivot");
-		pivot.transform.position = Map.Cube2World(P(3, 4));
-		GameObject cam = Obj("Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographicSize = 40;
-		pivot.AddComponent<CameraMove>().cam = cam.transform;
-		GameObject terrain = Visible("Terrain", null, "terrain", "ground");
-		terrain.transform.position = new Vector3(25, -0.5f, 15);
-		terrain.AddComponent<BoxCollider>().size = new Vector3(80, 1, 50);
+		Ground(P(3, 4)).tag = "terrain";
 		Obj("LoadPlayer").AddComponent<LoadPlayerPrefab>();
-
-		GameObject u = Obj("UI", null, "MUI");
-		u.transform.position = new Vector3(0, 500, 0);
-		GameObject uiCam = Obj("UICamera", u);
-		uiCam.transform.localPosition = new Vector3(0, 0, -10);
-		ui = uiCam.AddComponent<Camera>();
-		ui.orthographicSize = 10;
-		uiCam.AddComponent<MUI_Input>().uiCamera = ui;
+		GameObject u = UI();
 
 		GameObject g = Obj("Worldmap");
 		g.AddComponent<MeshFilter>();
@@ -91,7 +68,7 @@ public class WorldmapTests
 		if (ask) yes = Button("Yes", w.gameObject, new Vector3(16, -9, 0), manager, "DoAction");
 		Button(ask ? "No" : "Ok", w.gameObject, new Vector3(13, -9, 0), manager, "Clear");
 		foreach (MUI_click_SendMessage b in w.GetComponentsInChildren<MUI_click_SendMessage>())
-			b.gameObject.AddComponent<CloseWindowOnClick>().window = w.gameObject;
+			b.gameObject.AddComponent<WindowButton>().close = w.gameObject;
 		w.gameObject.SetActive(false);
 		return w.gameObject;
 	}
@@ -113,7 +90,7 @@ public class WorldmapTests
 
 	static void Press(GameObject b)
 	{
-		EngineHost.ClickWorld(b.transform.position, ui);
+		EngineHost.ClickWorld(b.transform.position, uiCamera);
 		EngineHost.Step(3);
 	}
 
