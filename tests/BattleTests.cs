@@ -14,17 +14,11 @@ public class BattleTests
 	static GameObject HexAt(string tag, Vector3 p) => BattleLevel.Hexes(tag).FirstOrDefault(h => Map.World2Cube(h.transform.position) == p);
 	static void Start() => BattleLevel.ClickUI(BattleLevel.startTurnButton);
 
-	// BattleLevel.Load names the mission before Player.Init clears the name: name it again
-	static void Load(Action build = null)
-	{
-		BattleLevel.Load(null, build);
-		Player.SetCurrentMission(BattleLevel.Name);
-	}
 
 	// the battle level with other units (and extra scene objects); the player's turn started
 	static void Level(Action build, bool start = true)
 	{
-		Load(() => { BattleLevel.Build(false); build(); });
+		BattleLevel.Load(null, () => { BattleLevel.Build(false); build(); });
 		if (start) Start();
 	}
 
@@ -378,7 +372,7 @@ public class BattleTests
 	public void EachTurnIsSavedKeyRRestartsTheTurnAndRestartStartsTheMissionAgain()
 	{
 		GameObject restart = null;
-		Load(() => { BattleLevel.Build(); restart = BattleLevel.Button("Restart", GameObject.Find("IngameUI"), new Vector3(6, -8, 0), GameObject.Find("Managers"), "RestartMission"); });
+		BattleLevel.Load(null, () => { BattleLevel.Build(); restart = BattleLevel.Button("Restart", GameObject.Find("IngameUI"), new Vector3(6, -8, 0), GameObject.Find("Managers"), "RestartMission"); });
 		Start();
 		BattleLevel.ClickUnit(Named("Militia"));
 		Twice(HexAt("hexMove", C(9, 8)));
