@@ -81,7 +81,7 @@ public class ShopBuilding : MonoBehaviour
 		if (val < uPar.maxVal) if (uCost == 1) textDescription.text = textDescription.text + (((((("         ")) + (Trl.Get("tUpgradeCost1"))))));
 		else
 		textDescription.text = textDescription.text + (((((("        ")) + (Trl.GetFormat("tUpgradeCost", ((string.Empty)) + (uCost)))))));
-		textDescription.text = textDescription.text + (((((("\n")) + (Trl.GetFormat((("tUpgrade_")) + (u) + ("_D")), ((string.Empty)) + (uPar.GetVal()))))));
+		textDescription.text = textDescription.text + (((((("\n")) + (Trl.GetFormat((("tUpgrade_")) + (u) + ("_D"), ((string.Empty)) + (uPar.GetVal())))))));
 		
 		textDescription.gameObject.SendMessage("TextChanged");
 		upgradeButton.SetActive(val < uPar.maxVal && Player.GetGems() >= uCost);
