@@ -27,7 +27,7 @@ public class UnitData
 		}
 		else
 		{
-			var instance = UnityEngine.Object.Instantiate(prefab[id], Vector3.zero, Quaternion.identity);
+			var instance = UnityEngine.Object.Instantiate(prefab[id], pos, Quaternion.identity);
 			result = (Unit)((GameObject)instance).GetComponent(typeof(Unit));
 		}
 		return result;
