@@ -148,6 +148,8 @@ public class TestingHelper : MonoBehaviour
         if (KeyboardShortcuts.GetKeyDown(KbdShortcut.Testing_TakeScreenshot)) { this.PrepareScreenShotNum(false); this.TakeScreenshot(string.Empty); }
         if (KeyboardShortcuts.GetKeyDown(KbdShortcut.Testing_TakeScreenshotAllRes)) { this.PrepareScreenShotNum(true); this.StartCoroutine(this.TakeScreenshotAllRes()); }
         if (this.loadAllMissions) { this.loadAllMissions = false; this.StartCoroutine(this.LoadAllMissions()); }
+        if (this.addGem) { this.addGem = false; Player.AddGems(1); }
+        if (this.addGold) { this.addGold = false; Player.AddGold(1000); }
     }
     public virtual void PrepareScreenShotNum(bool allRes)
     {
@@ -196,6 +198,7 @@ public class TestingHelper : MonoBehaviour
             yield return null;
             MUI_setup_Scaler.currTestResolutionsIndex++;
         }
+        MUI_setup_Scaler.currTestResolutionsIndex = MUI_setup_Scaler.testResolutions.Length - 1;
     }
     public virtual IEnumerator LoadAllMissions()
     {
