@@ -79,7 +79,7 @@ public static class Application {
 	public static void Quit() => Debug.Log("Application.Quit");
 }
 
-// Kept in PlayerPrefs.txt under Application.persistentDataPath: one "type key value" line per key (escaped); written on Save, read at EngineHost.Reset.
+// Kept in PlayerPrefs.txt under Application.persistentDataPath: one "type key value" line per key (escaped); written on Save and at quit (EngineHost), read at EngineHost.Reset.
 public static class PlayerPrefs {
 	static readonly Dictionary<string, object> d = new Dictionary<string, object>();
 	static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");

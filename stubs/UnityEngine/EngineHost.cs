@@ -14,7 +14,12 @@ public static class EngineHost {
 	internal static readonly Dictionary<string, Action> levels = new Dictionary<string, Action>();
 	internal static readonly List<string> levelNames = new List<string>();
 
+	// Unity writes PlayerPrefs when the application quits: here when the program ends, and when Reset ends the previous run.
+	static EngineHost() => AppDomain.CurrentDomain.ProcessExit += (s, e) => Quit();
+	static void Quit() { if (Application.persistentDataPath != null) PlayerPrefs.Save(); }
+
 	public static void Reset(string dataPath = null) {
+		Quit();
 		Engine.Clear();
 		errors.Clear();
 		Input.Reset(); Time.Reset(); Screen.Reset(); Random.Reset(); Shader.Reset(); RenderSettings.Reset(); Resources.Reset();
