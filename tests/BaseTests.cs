@@ -106,6 +106,7 @@ public class BaseTests
 		Load(NewData(), () => { Player.SetGold(1000); Player.SetGems(1); Upgrades.GetParam(13).SetVal(1); });
 		ClickWorld(mages.transform.position);
 		Assert.True(shop.gameObject.activeSelf);
+		Assert.EndsWith("\nBuy and sell scrolls.", shop.textDescription.text);
 		ScrollShopButton[] rows = All<ScrollShopButton>().OrderBy(r => r.buildingLevel).ToArray();
 		Assert.Equal(2, rows.Length);
 		Assert.True(rows[0].buyButton.activeSelf);
@@ -131,6 +132,7 @@ public class BaseTests
 		Assert.Equal(760, Player.GetGold());
 		Assert.Equal(0, Player.GetGems());
 		Assert.Contains("Not enough gems.", jeweler.textSell.text);
+		Assert.Equal("Buy a gem for 400 gold.\nThe price is the same for each gem.", jeweler.text.text);
 	}
 
 	[Fact]

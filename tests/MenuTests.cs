@@ -114,6 +114,7 @@ public class MenuTests
 		MenuLevels.Click(MenuLevels.daily);
 		Assert.True(Arrives("DailyReward"));
 
+		Run();
 		MenuLevels.Load(Menu);
 		t = MenuLevels.daily.GetComponent<DailyReward>().rewardInfoText;
 		Func<int, string> left = s => { TimeSpan l = DateTime.Today.AddDays(1) - DateTime.Now.AddSeconds(-s); return "Next reward in " + l.Hours + ":" + l.Minutes.ToString("00"); };
@@ -328,6 +329,11 @@ public class MenuTests
 		EngineHost.Step();
 		Assert.False(Player.HaveGameSave());
 		Assert.Equal(0, MissionManager.GetAllStars() + Player.GetGold());
+		int gems = Player.GetGems();
+		h.addGem = h.addGold = true;
+		EngineHost.Step();
+		Assert.Equal(new[] { gems + 1, 1000 }, new[] { Player.GetGems(), Player.GetGold() });
+		Assert.False(h.addGem || h.addGold);
 		h.savePlayerNow = true;
 		EngineHost.Step();
 		Assert.True(Player.HaveGameSave());
@@ -350,6 +356,8 @@ public class MenuTests
 			foreach (string s in new[] { "", "_NoUI" })
 				Assert.True(File.Exists(Path.Combine(dir, "Screenshot_0002_" + r.screenshotName + s + ".png")));
 		Assert.True(MenuLevels.ui.gameObject.activeSelf);
+		EngineHost.PressKey(KeyCode.F6);
+		Assert.True(File.Exists(Path.Combine(dir, "Screenshot_0003_" + MUI_setup_Scaler.testResolutions.Last().screenshotName + ".png")));
 
 		h.loadAllMissions = true;
 		foreach (MissionManager.MissionData m in MissionManager.data)
@@ -403,7 +411,9 @@ public class MenuTests
 		Player.Init();
 		Assert.Equal(new[] { "Unit_Catapult", "Unit_Crossbow_1_2", "Unit_Infantry_1_2" }, Names(new[] { UnitData.GetUnit(0), UnitData.GetUnit(1), UnitData.GetUnit(2) }));
 		Assert.Null(UnitData.GetUnit(3));
-		Assert.Contains(UnitData.SpawnUnit(1, Vector3.zero, 1), UnityEngine.Object.FindObjectsOfType(typeof(Unit)));
+		Unit spawned = UnitData.SpawnUnit(1, new Vector3(30, 0, 40), 1);
+		Assert.Contains(spawned, UnityEngine.Object.FindObjectsOfType(typeof(Unit)));
+		Assert.Equal(new Vector3(30, 0, 40), spawned.transform.position);
 		Assert.Equal(new[] { "Unit_Militia_1" }, Names(UnitLoader.GetAvailablePlayerUnits()));
 		Player.AddUpgrade(eUpgrade.human_Militia);
 		Player.AddUpgrade(eUpgrade.human_Crossbow);
