@@ -49,20 +49,14 @@ public class JSONObject {
 	static JSONObject Child(JsonElement e) { var o = new JSONObject(Type.NULL); o.Load(e); return o; }
 
 	static JSONObject Of(long v) => new JSONObject(Type.NUMBER) { n = v, i = v, isInt = true };
-	static JSONObject Of(float v) => new JSONObject(Type.NUMBER) { n = v, i = (long)v };
-	static JSONObject Of(bool v) => new JSONObject(Type.BOOL) { b = v };
 	static JSONObject Of(string v) => new JSONObject(v == null ? Type.NULL : Type.STRING) { str = v };
 
 	public int Count => list.Count;
 	public JSONObject this[int index] => list[index];
-	public JSONObject this[string name] => GetField(name);
 	public static implicit operator bool(JSONObject o) => o != null;
 
 	public void Add(JSONObject v) { if (type == Type.NULL) type = Type.ARRAY; list.Add(v); }
 	public void Add(long v) => Add(Of(v));
-	public void Add(float v) => Add(Of(v));
-	public void Add(bool v) => Add(Of(v));
-	public void Add(string v) => Add(Of(v));
 
 	// turns this into an OBJECT (an array's elements get their indices as keys); a field of that name is replaced
 	public void AddField(string name, JSONObject v) {
@@ -76,22 +70,17 @@ public class JSONObject {
 		else { keys.Add(name); list.Add(v); }
 	}
 	public void AddField(string name, long v) => AddField(name, Of(v));
-	public void AddField(string name, float v) => AddField(name, Of(v));
-	public void AddField(string name, bool v) => AddField(name, Of(v));
 	public void AddField(string name, string v) => AddField(name, Of(v));
 
 	public JSONObject GetField(string name) {
 		int at = type == Type.OBJECT ? keys.IndexOf(name) : -1;
 		return at < 0 ? null : list[at];
 	}
-	public bool HasField(string name) => GetField(name) != null;
 	JSONObject Field(string name, Type t) { var f = GetField(name); return f != null && f.type == t ? f : null; }
 
 	public bool GetField(ref string v, string name) { var f = Field(name, Type.STRING); if (f != null) v = f.str; return f != null; }
 	public bool GetField(ref int v, string name) { var f = Field(name, Type.NUMBER); if (f != null) v = (int)f.i; return f != null; }
 	public bool GetField(ref uint v, string name) { var f = Field(name, Type.NUMBER); if (f != null) v = (uint)f.i; return f != null; }
-	public bool GetField(ref float v, string name) { var f = Field(name, Type.NUMBER); if (f != null) v = f.n; return f != null; }
-	public bool GetField(ref bool v, string name) { var f = Field(name, Type.BOOL); if (f != null) v = f.b; return f != null; }
 
 	public string Print() { var sb = new StringBuilder(); Write(sb); return sb.ToString(); }
 	public override string ToString() => Print();

@@ -22,25 +22,21 @@ public enum KeyCode {
 }
 public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
 public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 public static class Input {
-	static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+	static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 	internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 	public static Vector3 mousePosition { get; internal set; }
 	public static Vector3 acceleration { get; internal set; }
 	public static DeviceOrientation deviceOrientation { get; internal set; }
 	public static bool GetKey(KeyCode k) => held.Contains(k);
 	public static bool GetKeyDown(KeyCode k) => down.Contains(k);
-	public static bool GetKeyUp(KeyCode k) => up.Contains(k);
-	public static bool anyKey => held.Count > 0;
 	public static bool anyKeyDown => down.Count > 0;
 	public static bool GetMouseButton(int b) => held.Contains(KeyCode.Mouse0 + b);
 	public static bool GetMouseButtonDown(int b) => down.Contains(KeyCode.Mouse0 + b);
-	public static bool GetMouseButtonUp(int b) => up.Contains(KeyCode.Mouse0 + b);
 	public static float GetAxis(string n) => axes.TryGetValue(n, out var v) ? v : 0;
-	internal static void Press(KeyCode k, bool d) { if (d ? held.Add(k) : held.Remove(k)) (d ? down : up).Add(k); }
-	internal static void EndFrame() { down.Clear(); up.Clear(); }
+	internal static void Press(KeyCode k, bool d) { if (!d) held.Remove(k); else if (held.Add(k)) down.Add(k); }
+	internal static void EndFrame() => down.Clear();
 	internal static void Reset() { held.Clear(); EndFrame(); axes.Clear(); mousePosition = acceleration = default; deviceOrientation = DeviceOrientation.Unknown; }
 }
 
@@ -49,7 +45,6 @@ public static class Time {
 	public static float deltaTime { get; private set; }
 	public static float unscaledTime { get; private set; }
 	public static float unscaledDeltaTime { get; private set; }
-	public static float realtimeSinceStartup => unscaledTime;
 	public static int frameCount { get; private set; }
 	public static float timeScale { get; set; } = 1;
 	internal static void Advance() { frameCount++; unscaledDeltaTime = EngineHost.frameTime; unscaledTime += unscaledDeltaTime; deltaTime = unscaledDeltaTime * timeScale; time += deltaTime; }
@@ -59,7 +54,6 @@ public static class Time {
 public static class Screen {
 	public static int width { get; private set; } = 1280;
 	public static int height { get; private set; } = 720;
-	public static float dpi => 96;
 	public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 	internal static void Reset() { SetResolution(1280, 720, false); orientation = ScreenOrientation.LandscapeLeft; }
@@ -67,16 +61,11 @@ public static class Screen {
 
 public static class Application {
 	public static bool isPlaying => true;
-	public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 	public static string persistentDataPath { get; internal set; }
-	public static string dataPath => AppContext.BaseDirectory;
 	public static string loadedLevelName { get; internal set; } = "";
 	public static int loadedLevel { get; internal set; }
-	public static string version => "1.0";
 	public static void LoadLevel(string name) => Engine.pendingLevel = name;
 	public static void CaptureScreenshot(string file) => File.WriteAllBytes(Path.Combine(persistentDataPath, file), new byte[0]);
-	public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-	public static void Quit() => Debug.Log("Application.Quit");
 }
 
 // Kept in PlayerPrefs.txt under Application.persistentDataPath: one "type key value" line per key (escaped); written on Save and at quit (EngineHost), read at EngineHost.Reset.
@@ -84,14 +73,12 @@ public static class PlayerPrefs {
 	static readonly Dictionary<string, object> d = new Dictionary<string, object>();
 	static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 	public static void SetInt(string k, int v) => d[k] = v;
-	public static void SetFloat(string k, float v) => d[k] = v;
 	public static void SetString(string k, string v) => d[k] = v ?? "";
 	public static int GetInt(string k, int def = 0) => d.TryGetValue(k, out var v) && v is int i ? i : def;
 	public static float GetFloat(string k, float def = 0) => d.TryGetValue(k, out var v) && v is float f ? f : def;
 	public static string GetString(string k, string def = "") => d.TryGetValue(k, out var v) && v is string s ? s : def;
 	public static bool HasKey(string k) => d.ContainsKey(k);
 	public static void DeleteKey(string k) => d.Remove(k);
-	public static void DeleteAll() => d.Clear();
 	public static void Save() => File.WriteAllLines(FilePath, d.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + " " + Uri.EscapeDataString(kv.Key) + " " +
 		Uri.EscapeDataString(kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
 	internal static void Load() {
@@ -106,17 +93,11 @@ public static class PlayerPrefs {
 }
 
 public static class Debug {
-	public static bool isDebugBuild => true;
 	public static void Log(object m) => Console.WriteLine(m);
-	public static void Log(object m, Object context) => Log(m);
 	public static void LogWarning(object m) => Console.WriteLine("Warning: " + m);
-	public static void LogWarning(object m, Object context) => LogWarning(m);
 	public static void LogError(object m) { Console.WriteLine("Error: " + m); EngineHost.errors.Add(Convert.ToString(m)); }
-	public static void LogError(object m, Object context) => LogError(m);
 	public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); EngineHost.errors.Add(e.ToString()); }
 	public static void LogException(Exception e, Object context) => LogException(e);
-	public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float duration = 0) { }
-	public static void DrawRay(Vector3 a, Vector3 dir, Color c = default, float duration = 0) { }
 }
 
 // No Java here: constructing one throws, as off an Android device.

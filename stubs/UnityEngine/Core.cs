@@ -12,11 +12,7 @@ public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 public class HideInInspector : Attribute { }
 public class ExecuteInEditMode : Attribute { }
-public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-public class SpaceAttribute : Attribute { public SpaceAttribute(float h = 8) { } }
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public Type type; public RequireComponent(Type t) { type = t; } }
 public class DefaultExecutionOrder : Attribute { public int order; public DefaultExecutionOrder(int order) { this.order = order; } }
 
@@ -56,8 +52,6 @@ public sealed class GameObject : Object {
 	public Transform transform { get; }
 	public GameObject() : this("New Game Object") { }
 	public GameObject(string name) { this.name = name; transform = new Transform { go = this }; comps.Add(transform); if (Engine.assetMode == 0) { inScene = true; Engine.objects.Add(this); } }
-	public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
-	public GameObject gameObject => this;
 	public bool activeSelf => active;
 	public bool activeInHierarchy { get { var p = transform.p; return active && !destroyed && (p is null || p.go.activeInHierarchy); } }
 	internal bool Live => inScene && activeInHierarchy;
@@ -66,12 +60,10 @@ public sealed class GameObject : Object {
 		bool was = Live; active = v;
 		if (Live != was && Engine.defer == 0) { if (v) Engine.Activate(this); else Engine.Deactivate(this); }
 	}
-	public bool CompareTag(string t) => tag == t;
 	public Component AddComponent(Type t) => Engine.AddComponent(this, t);
 	public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 	public Component GetComponent(Type t) { foreach (var c in comps) if (t.IsInstanceOfType(c)) return c; return null; }
 	public T GetComponent<T>() => GetComponent(typeof(T)) is T x ? x : default;
-	public Component GetComponent(string type) { foreach (var c in comps) if (c.GetType().Name == type) return c; return null; }
 	public Component[] GetComponents(Type t) => comps.Where(t.IsInstanceOfType).ToArray();
 	public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 	public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { var l = new List<Component>(); Collect(this, t, includeInactive, l); return l.ToArray(); }
@@ -86,12 +78,6 @@ public sealed class GameObject : Object {
 	public void SendMessage(string m) => Engine.Send(this, m, null, false, SendMessageOptions.RequireReceiver);
 	public void SendMessage(string m, object v) => Engine.Send(this, m, v, true, SendMessageOptions.RequireReceiver);
 	public void SendMessage(string m, SendMessageOptions o) => Engine.Send(this, m, null, false, o);
-	public void SendMessage(string m, object v, SendMessageOptions o) => Engine.Send(this, m, v, true, o);
-	public void BroadcastMessage(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) {
-		bool any = false;
-		foreach (var g in transform.GetComponentsInChildren<Transform>()) any |= Engine.Send(g.go, m, v, v != null, SendMessageOptions.DontRequireReceiver);
-		if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError($"BroadcastMessage {m} has no receiver!");
-	}
 	public static GameObject Find(string path) {
 		var parts = path.Trim('/').Split('/');
 		foreach (var g in Engine.objects) {
@@ -105,10 +91,6 @@ public sealed class GameObject : Object {
 	public Renderer renderer => GetComponent<Renderer>();
 	public Animation animation => GetComponent<Animation>();
 	public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-	public Collider collider => GetComponent<Collider>();
-	public Light light => GetComponent<Light>();
-	public Camera camera => GetComponent<Camera>();
-	public AudioSource audio => GetComponent<AudioSource>();
 }
 
 public class Component : Object {
@@ -116,29 +98,18 @@ public class Component : Object {
 	public GameObject gameObject => go;
 	public Transform transform => go.transform;
 	public override string name { get => go.name; set => go.name = value; }
-	public string tag { get => go.tag; set => go.tag = value; }
-	public bool CompareTag(string t) => go.tag == t;
 	public Component GetComponent(Type t) => go.GetComponent(t);
 	public T GetComponent<T>() => go.GetComponent<T>();
-	public Component GetComponent(string type) => go.GetComponent(type);
 	public Component[] GetComponents(Type t) => go.GetComponents(t);
-	public T[] GetComponents<T>() => go.GetComponents<T>();
 	public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => go.GetComponentsInChildren(t, includeInactive);
 	public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 	public Component GetComponentInChildren(Type t) => go.GetComponentInChildren(t);
-	public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 	public void SendMessage(string m) => go.SendMessage(m);
 	public void SendMessage(string m, object v) => go.SendMessage(m, v);
 	public void SendMessage(string m, SendMessageOptions o) => go.SendMessage(m, o);
-	public void SendMessage(string m, object v, SendMessageOptions o) => go.SendMessage(m, v, o);
-	public void BroadcastMessage(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(m, v, o);
 	public Renderer renderer => go.renderer;
 	public Animation animation => go.animation;
 	public ParticleSystem particleSystem => go.particleSystem;
-	public Collider collider => go.collider;
-	public Light light => go.light;
-	public Camera camera => go.camera;
-	public AudioSource audio => go.audio;
 }
 
 public class Behaviour : Component {
@@ -151,24 +122,15 @@ public class MonoBehaviour : Behaviour {
 	internal List<Coroutine> cos = new List<Coroutine>();
 	ScriptInfo _ti;
 	internal ScriptInfo ti => _ti ??= ScriptInfo.Get(GetType());
-	public Coroutine StartCoroutine(IEnumerator e) => Engine.StartCo(this, e, null);
-	public Coroutine StartCoroutine_Auto(IEnumerator e) => Engine.StartCo(this, e, null);
-	public Coroutine StartCoroutine(string method, object arg = null) {
-		var m = ScriptInfo.Find(GetType(), method, arg == null ? 0 : 1) ?? ScriptInfo.Find(GetType(), method, 1);
-		if (m == null) { Debug.LogError($"Coroutine '{method}' couldn't be started!"); return null; }
-		return Engine.StartCo(this, Engine.Call(this, m, m.GetParameters().Length == 1 ? new[] { arg } : null) as IEnumerator, method);
-	}
-	public void StopCoroutine(string method) { foreach (var c in cos.ToArray()) if (c.method == method) Engine.Stop(c); }
-	public void StopCoroutine(IEnumerator e) { foreach (var c in cos.ToArray()) if (c.e == e) Engine.Stop(c); }
-	public void StopCoroutine(Coroutine c) { if (c != null && c.owner == this) Engine.Stop(c); }
-	public void StopAllCoroutines() { foreach (var c in cos.ToArray()) Engine.Stop(c); }
+	public Coroutine StartCoroutine(IEnumerator e) => Engine.StartCo(this, e);
+	public Coroutine StartCoroutine_Auto(IEnumerator e) => Engine.StartCo(this, e);
 }
 
 public class YieldInstruction { }
 public sealed class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
 public sealed class WaitForEndOfFrame : YieldInstruction { }
 public sealed class Coroutine : YieldInstruction {
-	internal IEnumerator e; internal MonoBehaviour owner; internal string method; internal Coroutine waiter;
+	internal IEnumerator e; internal MonoBehaviour owner; internal Coroutine waiter;
 	internal int mode, frame; internal float wake; internal bool done; // mode: 0 next frame, 1 wait seconds, 2 end of frame, 3 nested
 }
 
@@ -342,17 +304,17 @@ internal static class Engine {
 				var ps = mi.GetParameters();
 				if (ps.Length == 1 && !(hasArg && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg)))) continue;
 				found = true;
-				if (Call(m, mi, ps.Length == 1 ? new[] { arg } : null) is IEnumerator e) StartCo(m, e, null);
+				if (Call(m, mi, ps.Length == 1 ? new[] { arg } : null) is IEnumerator e) StartCo(m, e);
 				break;
 			}
 		}
 		if (!found && opt == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {name} has no receiver!");
 		return found;
 	}
-	internal static Coroutine StartCo(MonoBehaviour m, IEnumerator e, string method) {
+	internal static Coroutine StartCo(MonoBehaviour m, IEnumerator e) {
 		if (e == null) return null;
 		if (!m.go.Live) { Debug.LogError($"Coroutine couldn't be started because the the game object '{m.name}' is inactive!"); return null; }
-		var c = new Coroutine { e = e, owner = m, method = method };
+		var c = new Coroutine { e = e, owner = m };
 		m.cos.Add(c); cos.Add(c);
 		Run(c);
 		return c;
@@ -370,7 +332,7 @@ internal static class Engine {
 				case WaitForSeconds w: c.mode = 1; c.wake = Time.time + w.s; return;
 				case WaitForEndOfFrame _: c.mode = 2; return;
 				case Coroutine k: if (k.done) continue; k.waiter = c; c.mode = 3; return;
-				case IEnumerator ie: var n = StartCo(c.owner, ie, null); if (n == null || n.done) continue; n.waiter = c; c.mode = 3; return;
+				case IEnumerator ie: var n = StartCo(c.owner, ie); if (n == null || n.done) continue; n.waiter = c; c.mode = 3; return;
 				default: return;
 			}
 		}
@@ -384,7 +346,7 @@ internal static class Engine {
 	internal static void Frame() {
 		Time.Advance();
 		var a = scripts.ToArray();
-		foreach (var m in a) if (!m.started && Ready(m)) { m.started = true; if (Call(m, m.ti.start) is IEnumerator e) StartCo(m, e, "Start"); }
+		foreach (var m in a) if (!m.started && Ready(m)) { m.started = true; if (Call(m, m.ti.start) is IEnumerator e) StartCo(m, e); }
 		foreach (var m in a) if (m.started && m.ti.update != null && Ready(m)) Call(m, m.ti.update);
 		RunCos(false);
 		foreach (var m in a) if (m.started && m.ti.lateUpdate != null && Ready(m)) Call(m, m.ti.lateUpdate);

@@ -10,7 +10,6 @@ public struct Vector2 {
 	public static Vector2 zero => new Vector2(0, 0);
 	public float magnitude => (float)Math.Sqrt(x * x + y * y);
 	public float sqrMagnitude => x * x + y * y;
-	public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 	public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
@@ -30,20 +29,16 @@ public struct Vector2 {
 public struct Vector3 {
 	public float x, y, z;
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 	public static Vector3 zero => new Vector3(0, 0, 0);
 	public static Vector3 one => new Vector3(1, 1, 1);
 	public static Vector3 up => new Vector3(0, 1, 0);
 	public static Vector3 down => new Vector3(0, -1, 0);
 	public static Vector3 right => new Vector3(1, 0, 0);
-	public static Vector3 left => new Vector3(-1, 0, 0);
 	public static Vector3 forward => new Vector3(0, 0, 1);
-	public static Vector3 back => new Vector3(0, 0, -1);
 	public float this[int i] { get => i == 0 ? x : i == 1 ? y : z; set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; } }
 	public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 	public float sqrMagnitude => x * x + y * y + z * z;
 	public Vector3 normalized => Normalize(this);
-	public void Normalize() { this = Normalize(this); }
 	public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1e-5f ? v / m : zero; }
 	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -160,7 +155,7 @@ public struct Color {
 }
 
 public static class Mathf {
-	public const float PI = (float)Math.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Infinity = float.PositiveInfinity, Epsilon = float.Epsilon;
+	public const float PI = (float)Math.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Infinity = float.PositiveInfinity;
 	public static float Abs(float f) => Math.Abs(f);
 	public static int Abs(int i) => Math.Abs(i);
 	public static float Min(float a, float b) => a < b ? a : b;
@@ -193,7 +188,6 @@ public static class Random {
 	public static float Range(float min, float max) => min + (max - min) * (float)rng.NextDouble();
 	public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
 	public static Vector2 insideUnitCircle { get { float a = Range(0, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
-	public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
 }
 
 public struct Bounds {
@@ -204,7 +198,6 @@ public struct Bounds {
 	public Vector3 max => center + extents;
 	public void SetMinMax(Vector3 mn, Vector3 mx) { extents = (mx - mn) * 0.5f; center = mn + extents; }
 	public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-	public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 	public override string ToString() => $"Center: {center}, Extents: {extents}";
 }
 
@@ -226,7 +219,6 @@ public struct LayerMask {
 		names[8] = "ground"; names[9] = "hex"; names[10] = "unit"; names[11] = "wall"; names[12] = "house"; names[13] = "MUI"; names[14] = "baseElement";
 	}
 	public static int NameToLayer(string n) => Array.IndexOf(names, n);
-	public static string LayerToName(int l) => l >= 0 && l < 32 ? names[l] ?? "" : "";
 	public static int GetMask(params string[] n) { int m = 0; foreach (var s in n) { int l = NameToLayer(s); if (l >= 0) m |= 1 << l; } return m; }
 }
 

@@ -9,17 +9,16 @@ public class AudioClip : Object { public float length; }
 public class AudioSource : Behaviour {
 	public AudioClip clip;
 	public float volume = 1, pitch = 1;
-	public bool loop, playOnAwake = true;
-	bool playing, timeSet; float start, off, oneShotEnd = -1;
+	public bool loop;
+	bool playing, timeSet; float start, off;
 	float Elapsed => off + (Time.unscaledTime - start) * pitch;
-	public bool isPlaying => playing && clip && (loop || Elapsed < clip.length) || Time.unscaledTime < oneShotEnd;
+	public bool isPlaying => playing && clip && (loop || Elapsed < clip.length);
 	public float time {
 		get => !playing ? off : loop && clip && clip.length > 0 ? Elapsed % clip.length : Elapsed;
 		set { off = value; start = Time.unscaledTime; timeSet = true; }
 	}
 	public void Play() { if (!timeSet) off = 0; timeSet = false; playing = true; start = Time.unscaledTime; }
-	public void Stop() { playing = false; off = 0; oneShotEnd = -1; }
-	public void PlayOneShot(AudioClip c, float volumeScale = 1) { if (c) oneShotEnd = System.Math.Max(oneShotEnd, Time.unscaledTime + c.length); }
+	public void Stop() { playing = false; off = 0; }
 }
 
 public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -41,7 +40,6 @@ public class AnimationState {
 	public bool enabled { get => on; set { t0 = time; start = Time.time; on = value; } }
 	public float speed { get => sp; set { t0 = time; start = Time.time; sp = value; } }
 	public float time { get => on ? t0 + (Time.time - start) * sp : t0; set { t0 = value; start = Time.time; } }
-	public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
 	public float length => clip.length;
 	WrapMode Mode => wrapMode != WrapMode.Default ? wrapMode : owner.wrapMode;
 	internal bool Playing => on && (Mode == WrapMode.Loop || Mode == WrapMode.PingPong || Mode == WrapMode.ClampForever || time < length);
@@ -50,7 +48,6 @@ public class AnimationState {
 public class Animation : Behaviour {
 	public AnimationClip clip;
 	public AnimationClip[] clips = new AnimationClip[0];
-	public bool playAutomatically = true;
 	public WrapMode wrapMode;
 	Dictionary<string, AnimationState> st;
 	Dictionary<string, AnimationState> States {
@@ -61,9 +58,7 @@ public class Animation : Behaviour {
 	}
 	public void AddClip(AnimationClip c, string n) => States[n] = new AnimationState { owner = this, clip = c, name = n, wrapMode = c.wrapMode };
 	public AnimationState this[string n] => States.TryGetValue(n ?? "", out var s) ? s : null;
-	public bool isPlaying => States.Values.Any(s => s.Playing);
 	public bool IsPlaying(string n) => this[n]?.Playing == true;
-	public bool Play() => clip && Play(clip.name);
 	public bool Play(string n, PlayMode mode = PlayMode.StopSameLayer) {
 		var s = this[n]; if (s == null) return false;
 		foreach (var o in States.Values) if (o != s) { o.enabled = false; o.weight = 0; }
@@ -71,21 +66,15 @@ public class Animation : Behaviour {
 		s.weight = 1; return true;
 	}
 	public void CrossFade(string n, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(n, mode);
-	public void Stop() { foreach (var s in States.Values) { s.enabled = false; s.time = 0; } }
-	public void Stop(string n) { var s = this[n]; if (s != null) { s.enabled = false; s.time = 0; } }
 }
 
 public class ParticleSystem : Component {
-	public Color startColor = Color.white;
-	public float startSize = 1, startSpeed = 5, startLifetime = 5, emissionRate = 10, duration = 5;
-	public bool loop = true, playOnAwake = true;
-	bool playing; float start; int emitted;
+	public float duration = 5;
+	public bool loop = true;
+	bool playing; float start;
 	public bool isPlaying => playing && (loop || Time.time - start < duration);
-	public int particleCount => emitted;
 	public void Play() { playing = true; start = Time.time; }
-	public void Stop() => playing = false;
-	public void Clear() => emitted = 0;
-	public void Emit(int count) => emitted += count;
+	public void Clear() { }
 	public void Simulate(float t) { }
 }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine {
 public class Collider : Component {
 	public bool enabled = true;
 	internal virtual bool Local(out Bounds b) { b = default; return false; }
-	public Bounds bounds => World(out var b) ? b : new Bounds(transform.position, Vector3.zero);
 	int ver = -1; Bounds local, world;
 	internal bool World(out Bounds w) {
 		if (!Local(out var lb)) { w = default; return false; }
@@ -20,7 +19,6 @@ public class BoxCollider : Collider {
 }
 public class MeshCollider : Collider {
 	public Mesh sharedMesh;
-	public bool convex;
 	internal override bool Local(out Bounds b) {
 		var m = sharedMesh ? sharedMesh : GetComponent<MeshFilter>()?.sharedMesh;
 		b = m ? m.bounds : default; return m;
@@ -31,15 +29,12 @@ public struct RaycastHit {
 	public Vector3 point, normal;
 	public float distance;
 	public Collider collider;
-	public Transform transform => collider ? collider.transform : null;
 }
 
 public static class Physics {
 	public const int DefaultRaycastLayers = ~4;
 	public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Cast(new Ray(origin, direction), 0, out hit, maxDistance, layerMask);
-	public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Cast(new Ray(origin, direction), 0, out _, maxDistance, layerMask);
 	public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Cast(ray, 0, out hit, maxDistance, layerMask);
-	public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Cast(ray, 0, out _, maxDistance, layerMask);
 	public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Cast(new Ray(origin, direction), radius, out hit, maxDistance, layerMask);
 	// Nearest enabled collider on an active object in the mask; a sphere cast tests the bounds grown by the radius and reports the contact on the bounds.
 	static bool Cast(Ray r, float rad, out RaycastHit hit, float max, int mask) {

@@ -15,8 +15,6 @@ public class Material : Object {
 	internal override Object CloneAsset() => new Material(this);
 	T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
 	public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-	public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-	public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
 	public void SetColor(string n, Color c) => props[n] = c;
 	public Color GetColor(string n) => Get(n, Color.white);
 	public void SetFloat(string n, float f) => props[n] = f;
@@ -36,7 +34,6 @@ public class Shader : Object {
 	public static void SetGlobalTexture(string n, Texture v) => globals[n] = v;
 	public static float GetGlobalFloat(string n) => globals.TryGetValue(n, out var v) && v is float f ? f : 0;
 	public static Color GetGlobalColor(string n) => globals.TryGetValue(n, out var v) && v is Color c ? c : default;
-	public static Texture GetGlobalTexture(string n) => globals.TryGetValue(n, out var v) ? v as Texture : null;
 }
 
 public static class RenderSettings {
@@ -63,40 +60,29 @@ public class Texture2D : Texture {
 	int I(int x, int y) => ((y % h + h) % h) * w + (x % w + w) % w;
 	public Color GetPixel(int x, int y) => px[I(x, y)];
 	public void SetPixel(int x, int y, Color c) => px[I(x, y)] = c;
-	public Color[] GetPixels() => (Color[])px.Clone();
 	public void SetPixels(Color[] c) => px = (Color[])c.Clone();
-	public void Apply() { }
 	internal override Object CloneAsset() { var t = (Texture2D)base.CloneAsset(); t.px = (Color[])px.Clone(); return t; }
 }
 
 public class Mesh : Object {
-	Vector3[] vs = new Vector3[0], ns = new Vector3[0];
+	Vector3[] vs = new Vector3[0];
 	Vector2[] uv0 = new Vector2[0], uv1 = new Vector2[0];
 	Color[] cs = new Color[0];
 	int[] tris = new int[0];
 	public Bounds bounds { get; set; }
 	public Vector3[] vertices { get => (Vector3[])vs.Clone(); set { vs = (Vector3[])value.Clone(); RecalculateBounds(); } }
-	public Vector3[] normals { get => (Vector3[])ns.Clone(); set => ns = (Vector3[])value.Clone(); }
 	public Vector2[] uv { get => (Vector2[])uv0.Clone(); set => uv0 = (Vector2[])value.Clone(); }
 	public Vector2[] uv2 { get => (Vector2[])uv1.Clone(); set => uv1 = (Vector2[])value.Clone(); }
 	public Color[] colors { get => (Color[])cs.Clone(); set => cs = (Color[])value.Clone(); }
 	public int[] triangles { get => (int[])tris.Clone(); set { tris = (int[])value.Clone(); RecalculateBounds(); } }
-	public void Clear() { vs = new Vector3[0]; ns = new Vector3[0]; uv0 = uv1 = new Vector2[0]; cs = new Color[0]; tris = new int[0]; bounds = default; }
+	public void Clear() { vs = new Vector3[0]; uv0 = uv1 = new Vector2[0]; cs = new Color[0]; tris = new int[0]; bounds = default; }
 	public void RecalculateBounds() {
 		if (vs.Length == 0) { bounds = default; return; }
 		var b = new Bounds(vs[0], Vector3.zero);
 		foreach (var v in vs) b.Encapsulate(v);
 		bounds = b;
 	}
-	public void RecalculateNormals() {
-		var n = new Vector3[vs.Length];
-		for (int i = 0; i + 2 < tris.Length; i += 3) {
-			var f = Vector3.Cross(vs[tris[i + 1]] - vs[tris[i]], vs[tris[i + 2]] - vs[tris[i]]);
-			n[tris[i]] += f; n[tris[i + 1]] += f; n[tris[i + 2]] += f;
-		}
-		for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-		ns = n;
-	}
+	public void RecalculateNormals() { }
 }
 
 public class MeshFilter : Component {
@@ -140,7 +126,6 @@ public class MeshRenderer : Renderer { }
 
 public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 public enum TextAlignment { Left, Center, Right }
-public class Font : Object { }
 
 [RequireComponent(typeof(MeshRenderer))]
 public class TextMesh : Component {
@@ -148,9 +133,8 @@ public class TextMesh : Component {
 	public Color color = Color.white;
 	public TextAnchor anchor;
 	public TextAlignment alignment;
-	public float characterSize = 1, lineSpacing = 1, offsetZ;
-	public int fontSize, tabSize = 4;
-	public Font font;
+	public float characterSize = 1, lineSpacing = 1;
+	public int fontSize;
 	public bool richText = true;
 	static readonly Regex tags = new Regex("<[^>]*>");
 	// A line is 0.1 * characterSize * fontSize (13 by default) high and a character half as wide.
@@ -171,10 +155,7 @@ public class Light : Behaviour {
 
 // A plain orthographic projection from the camera's transform: orthographicSize world units from the screen's centre to its top.
 public class Camera : Behaviour {
-	public bool orthographic = true;
-	public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-	public int cullingMask = -1;
-	public float aspect => (float)Screen.width / Screen.height;
+	public float orthographicSize = 5, nearClipPlane = 0.3f;
 	public static Camera main => Engine.cameras.Find(c => c.enabled && c.go.activeInHierarchy && c.go.tag == "MainCamera");
 	float Ppu => Screen.height / 2f / orthographicSize;
 	public Vector3 ScreenToWorldPoint(Vector3 s) {

@@ -13,7 +13,6 @@ namespace UnityEngine {
 
 public class TextAsset : Object {
 	public string text { get; internal set; }
-	public byte[] bytes => Encoding.UTF8.GetBytes(text);
 	public override string ToString() => text;
 }
 
@@ -31,7 +30,6 @@ public static class Resources {
 		return cache[path] = o;
 	}
 	public static Object Load(string path, Type t) => Adapt(Load(path), t, false) as Object;
-	public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
 	static Object Read(string path) {
 		string f = Path.Combine(root, path), n = Path.GetFileName(path);

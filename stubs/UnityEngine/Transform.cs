@@ -17,7 +17,6 @@ public class Transform : Component, IEnumerable {
 	internal Transform p { get => _p; set { _p = value; version++; } }
 	internal List<Transform> children = new List<Transform>();
 	public Vector3 localPosition { get => lp; set => lp = value; }
-	public Quaternion localRotation { get => lr; set => lr = value; }
 	public Vector3 localScale { get => ls; set => ls = value; }
 	public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 	public Vector3 position { get => p == null ? lp : p.TransformPoint(lp); set => lp = p == null ? value : p.InverseTransformPoint(value); }
@@ -29,10 +28,8 @@ public class Transform : Component, IEnumerable {
 	public Vector3 up => rotation * Vector3.up;
 	public Transform parent { get => p; set => SetParent(value); }
 	public Transform root => p == null ? this : p.root;
-	public int childCount => children.Count;
 	public Transform GetChild(int i) => children[i];
 	public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-	public bool IsChildOf(Transform t) => this == t || p != null && p.IsChildOf(t);
 	public void SetParent(Transform np, bool worldPositionStays = true) {
 		if (np == p) return;
 		Vector3 pos = position, sc = lossyScale; var rot = rotation;
@@ -53,15 +50,10 @@ public class Transform : Component, IEnumerable {
 		v = Quaternion.Inverse(lr) * (v - lp);
 		return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
 	}
-	public Vector3 TransformDirection(Vector3 d) => rotation * d;
 	public void Rotate(Vector3 euler, Space space = Space.Self) { var q = Quaternion.Euler(euler); if (space == Space.Self) lr = lr * q; else rotation = q * rotation; }
 	public void Rotate(float x, float y, float z, Space space = Space.Self) => Rotate(new Vector3(x, y, z), space);
-	public void RotateAround(Vector3 point, Vector3 axis, float angle) { var q = Quaternion.AngleAxis(angle, axis); position = point + q * (position - point); rotation = q * rotation; }
-	public void LookAt(Transform t) => LookAt(t.position, Vector3.up);
 	public void LookAt(Vector3 target) => LookAt(target, Vector3.up);
 	public void LookAt(Vector3 target, Vector3 up) { var d = target - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, up); }
-	public void Translate(Vector3 v, Space space = Space.Self) => position += space == Space.Self ? TransformDirection(v) : v;
-	public void Translate(float x, float y, float z, Space space = Space.Self) => Translate(new Vector3(x, y, z), space);
 	public Transform Find(string path) {
 		var t = this;
 		foreach (var n in path.Split('/')) { t = t.children.Find(c => c.go.name == n); if (t == null) return null; }
