@@ -79,15 +79,15 @@ public static class PlayerPrefs {
 	public static string GetString(string k, string def = "") => d.TryGetValue(k, out var v) && v is string s ? s : def;
 	public static bool HasKey(string k) => d.ContainsKey(k);
 	public static void DeleteKey(string k) => d.Remove(k);
-	public static void Save() => File.WriteAllLines(FilePath, d.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + " " + Uri.EscapeDataString(kv.Key) + " " +
-		Uri.EscapeDataString(kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
+	public static void Save() => File.WriteAllLines(FilePath, d.Select(kv => (kv.Value is int ? "i" : "s") + " " + Uri.EscapeDataString(kv.Key) + " " +
+		Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
 	internal static void Load() {
 		d.Clear();
 		if (!File.Exists(FilePath)) return;
 		foreach (var l in File.ReadAllLines(FilePath)) {
 			var p = l.Split(' '); if (p.Length != 3) continue;
 			string k = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
-			d[k] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+			d[k] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
 		}
 	}
 }
