@@ -27,6 +27,7 @@ public class Lift : MonoBehaviour
 
 	public static Lift GetLift(Vector3 pos)
 	{
+		if (Lift.lifts == null) return null;
 		foreach (Lift lift in Lift.lifts) {
 			if (lift) {
 				Vector3 vector = lift.platform.position - pos;

@@ -99,6 +99,8 @@ public class Map : MonoBehaviour
                 mapArmor[x + y*sizeX] = 0;
                 if(x==0 || y == 0 || x == (sizeX-1) || y == (sizeY-1)) {
                     Set(x,y,eMapObject.noMove);
+                } else if(!tex) {
+                    Set(x,y,eMapObject.empty);
                 } else {
                     Color color = tex.GetPixel(x,y);
                     if(color.g> 0.8f) color.b= 0;
@@ -236,7 +238,7 @@ public class Map : MonoBehaviour
             return true;
         }
         
-        var step = 1.0f/line.Length;
+        var step = 1.0f/(line.Length-1);
         for(int i = 1; i < line.Length-1; i++) {
             int ha = addArrowH[(int)Get(line[i])];
             if(GetHCube(line[i]) + ha > Mathf.Lerp(aH, bH, i*step)) return false;

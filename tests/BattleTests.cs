@@ -87,6 +87,12 @@ public class BattleTests
 		Assert.False(F.newTurnWindow.activeSelf);
 		Assert.True(F.ingameUI.activeSelf);
 		Assert.Empty(EngineHost.errors);
+
+		BattleLevel.Load(null, () => { BattleLevel.Build(); GameObject.Find("Map").GetComponent<Map>().tex = null; });
+		Assert.Equal(eMapObject.empty, Map.Get(C(3, 2)));
+		Assert.Equal(eMapObject.noMove, Map.Get(C(24, 9)));
+		Assert.True(F.newTurnWindow.activeSelf);
+		Assert.Empty(EngineHost.errors);
 	}
 
 	[Fact]
@@ -143,6 +149,13 @@ public class BattleTests
 		Assert.Equal(0, mil.MoveRange());
 		Assert.Empty(BattleLevel.Hexes("hexMove"));
 		Assert.Equal("A", Hex("hexAttack", At(10, 9)).name);
+
+		// a hex marked as a lift where no lift stands
+		Level(() => { Put("human/Unit_Militia_1", 6, 9); BattleLevel.Obj("LiftHex").AddComponent<MapElement>().mapObject = eMapObject.lift; GameObject.Find("LiftHex").transform.position = Map.Cube2World(C(7, 9)); });
+		BattleLevel.ClickUnit(At(6, 9));
+		Twice(HexAt("hexMove", C(8, 9)));
+		Assert.NotNull(At(8, 9));
+		Assert.Empty(EngineHost.errors);
 	}
 
 	[Fact]
