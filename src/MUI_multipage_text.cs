@@ -26,6 +26,8 @@ public partial class MUI_multipage_text : MonoBehaviour
 
 	private int lineToShow;
 
+	private int pageStart;
+
 	private bool textPosOrgInitialized;
 
 	private Vector3 textPosOrg;
@@ -74,6 +76,7 @@ public partial class MUI_multipage_text : MonoBehaviour
 		int num = Mathf.Min(this.lines.Length, this.lineToShow + maxLines);
 		bool flag = false;
 		bool flag2 = false;
+		pageStart = lineToShow;
 		int i = lineToShow;
 		for (; i < num; i++) {
 			if ((i == lineToShow || i == num - 1) && IsEmpty(lines[i])) {
@@ -113,7 +116,7 @@ public partial class MUI_multipage_text : MonoBehaviour
 		this.buttonNext.SetActive(false);
 		if (lineToShow < this.lines.Length) buttonNext.SetActive(true);
 		else if (buttonClose) buttonClose.SetActive(true);
-		if (buttonPrev) buttonPrev.SetActive(lineToShow > maxLines);
+		if (buttonPrev) buttonPrev.SetActive(pageStart > 0);
 	}
 
 	public virtual void Next()
@@ -124,8 +127,9 @@ public partial class MUI_multipage_text : MonoBehaviour
 
 	public virtual void Prev()
 	{
-		this.lineToShow = Mathf.Max(this.lineToShow - (2 * maxLines), 0);
-		ShowLines();
+		int start = pageStart;
+		this.lineToShow = 0;
+		do ShowLines(); while (lineToShow < start);
 	}
 
 	public virtual void Main()

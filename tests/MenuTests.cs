@@ -211,6 +211,11 @@ public class MenuTests
 		MenuLevels.Click(next);
 		Assert.Equal("F", m.text.text);
 		Assert.False(next.activeSelf);
+		MenuLevels.Click(prev);
+		Assert.Equal("C\nD\nE", m.text.text);
+		m.PrepareText("A\n<page_break>\nC");
+		MenuLevels.Click(next);
+		Assert.True(prev.activeSelf);
 		MenuLevels.Click(close);
 		Assert.False(m.gameObject.activeSelf);
 	}
