@@ -48,6 +48,8 @@ public class Unit : MonoBehaviour {
 	public int castCount=1;
 	[HideInInspector]
 	public bool hideGate;
+	[HideInInspector]
+	public float condition=1;
 
 	private Scroll[] scrolls;
 
@@ -120,6 +122,7 @@ public class Unit : MonoBehaviour {
 					go.GetComponent<Unit>().party=eParty.player;
 					go.GetComponent<Unit>().missionID=missionID;
 					go.GetComponent<Unit>().viewRange=viewRange;
+					go.GetComponent<Unit>().condition=condition;
 					Destroy(gameObject);
 					yield break;
 				}
@@ -168,6 +171,7 @@ public class Unit : MonoBehaviour {
 		HP*=count;
 		maxHP=HP;
 
+		if(condition<1) HPfromLoad=HP*condition;
 		//if loaded from save file
 		if(HPfromLoad>0) {
 			HP=Mathf.Min(HPfromLoad, maxHP);

@@ -29,6 +29,7 @@ public class UnitData
 		{
 			var instance = UnityEngine.Object.Instantiate(prefab[id], pos, Quaternion.identity);
 			result = (Unit)((GameObject)instance).GetComponent(typeof(Unit));
+			result.condition = condition;
 		}
 		return result;
 	}
@@ -38,7 +39,7 @@ public class UnitData
 		prefab = new GameObject[UnitPrefabName.Length];
 		for (int i = 0; i < UnitPrefabName.Length; i++)
 		{
-			prefab[i] = Resources.Load("Resources/Units/" + UnitPrefabName[i]) as GameObject;
+			prefab[i] = Resources.Load("Units/" + UnitPrefabName[i]) as GameObject;
 		}
 	}
 

@@ -424,6 +424,10 @@ public class MenuTests
 		Player.AddUpgrade(eUpgrade.human_Crossbow);
 		Assert.Equal(new[] { "Unit_Militia_2", "Unit_Crossbow_1" }, Names(UnitLoader.GetAvailablePlayerUnits()));
 		Assert.Null(UnitLoader.FindUnitByUpgrade(eUpgrade.human_Pikeman, 0));
+		BattleLevel.Load(null, () => BattleLevel.Build(false));
+		Unit half = UnitData.SpawnUnit(2, Map.Cube2World(new Vector3(10, 20, -30)), 0.5f);
+		Assert.True(EngineHost.RunUntil(() => half.IsReady(), 5));
+		Assert.Equal(0.5f, half.GetCondition());
 	}
 
 	class Callback : Boo.Lang.ICallable
