@@ -99,7 +99,7 @@ public class UParam : MonoBehaviour
 	public virtual bool CanBuild()
 	{
 		UParam param = Upgrades.GetParam((int)previous);
-		return (!(param != null)) ? true : (currentVal < maxVal && param.GetVal() >= previousVal);
+		return (!(param != null)) ? true : (param.GetVal() >= previousVal);
 	}
 
 	public virtual bool IsPreviousAvailable()
