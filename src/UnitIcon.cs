@@ -22,6 +22,7 @@ public class UnitIcon : MonoBehaviour
 
 	public virtual void Print()
 	{
+		color = Party.GetIconColor((int)unit.party, unit.hero);
 		if (unit.CanDoSomething()) bkg.renderer.material.SetColor("_Color1", color);
 		else bkg.renderer.material.SetColor("_Color1", new Color(0.6f, 0.6f, 0.6f, 1f));
 

@@ -65,6 +65,7 @@ public class UnitIcon_Floating : MonoBehaviour
 	{
 		if (unit.party == eParty.player)
 		{
+			color = Party.GetIconColor((int)unit.party, unit.hero);
 			if (unit.CanDoSomething()) renderer.material.SetColor("_Color1", color);
 			else renderer.material.SetColor("_Color1", new Color(0.6f, 0.6f, 0.6f, 1f));
 		}

@@ -181,6 +181,9 @@ public class LookTests
 		Assert.Equal(E.GetCondition(), old.progress.material.GetFloat("_progress"));
 		Assert.Equal(CameraMove.t.rotation, old.transform.rotation);
 		Assert.Equal(new Color(0.6f, 0.6f, 0.6f), list[0].bkg.renderer.material.GetColor("_Color1"));
+		Assert.Equal(Party.GetIconColor(0, false), list[1].bkg.renderer.material.GetColor("_Color1"));
+		old.SendMessage("SetUnit", C);
+		Assert.Equal(Party.GetIconColor(0, false), old.renderer.material.GetColor("_Color1"));
 		Assert.Empty(EngineHost.errors);
 	}
 
