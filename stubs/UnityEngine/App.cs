@@ -109,5 +109,3 @@ public class AndroidJavaObject : IDisposable {
 }
 public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 }
-
-namespace UnityEditor { internal static class EditorNamespace { } }
