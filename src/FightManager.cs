@@ -660,14 +660,14 @@ public class FightManager : MonoBehaviour
 		{
 			return;
 		}
-		if (hexesH == null)
+		if (hexesH == null || hexesH.Length < count)
 		{
-			hexesH = new GameObject[32];
+			System.Array.Resize(ref hexesH, Mathf.Max(32, count));
 			hexAttack.SetActive(false);
 			int n;
 			for (n=0; n < hexesH.Length; n++)
 			{
-				hexesH[n] = (GameObject)GameObject.Instantiate(hexHeal,Vector3.zero,hexHeal.transform.rotation);
+				if (!hexesH[n]) hexesH[n] = (GameObject)GameObject.Instantiate(hexHeal,Vector3.zero,hexHeal.transform.rotation);
 			}
 		}
 		for (i=0; i < count; i++)
@@ -774,14 +774,14 @@ public class FightManager : MonoBehaviour
 		{
 			return;
 		}
-		if (hexesAM == null)
+		if (hexesAM == null || hexesAM.Length < count)
 		{
-			hexesAM = new GameObject[32];
+			System.Array.Resize(ref hexesAM, Mathf.Max(32, count));
 			hexAttack.SetActive(false);
 			int n;
 			for (n=0; n < hexesAM.Length; n++)
 			{
-				hexesAM[n] = (GameObject)GameObject.Instantiate(hexAttack,Vector3.zero,hex.transform.rotation);
+				if (!hexesAM[n]) hexesAM[n] = (GameObject)GameObject.Instantiate(hexAttack,Vector3.zero,hex.transform.rotation);
 			}
 		}
 		for (i=0; i < count; i++)

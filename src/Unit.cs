@@ -398,7 +398,7 @@ public class Unit : MonoBehaviour {
 		int oldInd=count;
 		count=count+u.count;
 		for(int i=0; i<u.count; i++) {
-			soldier[i].MuteSteps();
+			u.soldier[i].MuteSteps();
 			soldier[oldInd+i]=u.soldier[i];
 
 			u.soldier[i].MoveTo(transform.position+spread*Offset(oldInd+i));
@@ -703,7 +703,7 @@ public class Unit : MonoBehaviour {
 
 			for(int i=0; i<3; i++) {
 				int soldierIndex=index[i];
-				if(soldier[soldierIndex] || gameObject.activeSelf) {
+				if(soldier[soldierIndex] && gameObject.activeSelf) {
 					StartCoroutine(soldier[soldierIndex].Attack(this, u, damage));
 					yield return new WaitForSeconds(.2f);
 				}
@@ -958,7 +958,7 @@ public class Unit : MonoBehaviour {
 		int tSize=Mathf.Min(count, Player.GetTeamSize());
 
 		//Real count
-		int damageCount=(attackRangeMin>1) ? tSize : Mathf.Min(3, tSize);
+		int damageCount=(attackRange>1) ? tSize : Mathf.Min(3, tSize);
 
 		string text="" + tSize
 					+ "\n" + (HP*tSize)
