@@ -39,7 +39,7 @@ public class Reed : MonoBehaviour
 
 	public void  Init()
 	{
-		Vector3 o = transform.right * w/2;
+		Vector3 o = CameraMove.tp.right * w/2;
 		o.z *= -1;
 
 		int N = count;
@@ -91,9 +91,7 @@ public class Reed : MonoBehaviour
 			Debug.LogError("MeshFilter not found!");
 			return;
 		}
-		meshFilter.mesh = new Mesh();
-		
-		Mesh mesh = meshFilter.sharedMesh;
+		Mesh mesh = meshFilter.mesh;
 		if(!mesh)
 			mesh = new Mesh();		
 		

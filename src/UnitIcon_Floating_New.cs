@@ -249,8 +249,7 @@ public class UnitIcon_Floating_New : MonoBehaviour
 		if (meshFilter == null) Debug.LogError("MeshFilter not found!");
 		else
 		{
-			meshFilter.mesh = new Mesh();
-			mesh = meshFilter.sharedMesh;
+			mesh = meshFilter.mesh;
 			mesh.Clear();
 			mesh.vertices = vertices;
 			mesh.colors = colors;

@@ -92,8 +92,7 @@ public class WorldmapHex : MonoBehaviour
 		uvs[4] = new Vector2(xp+hs, yp-hSize*1.5f);
 		uvs[5] = new Vector2(xp, yp-hSize);
 		
-		meshFilter.mesh = new Mesh();
-		var mesh = meshFilter.sharedMesh;
+		var mesh = meshFilter.mesh;
 		mesh.Clear();
 		
 		mesh.vertices = v;
