@@ -90,7 +90,7 @@ public class AdsRewardVideoButton : MonoBehaviour {
 		}
 
 		if (currType == eVideoRewardType.gem && CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("VideoRewardGem")) {
-			if (System.DateTime.Parse(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("VideoRewardGem")).DayOfYear == System.DateTime.Now.DayOfYear)
+			if (System.DateTime.Parse(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("VideoRewardGem")).Date == System.DateTime.Now.Date)
 				currType = eVideoRewardType.gold;
 		}
 		if (currType == eVideoRewardType.scroll && !shopScrolls) currType = eVideoRewardType.gold;

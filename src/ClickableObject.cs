@@ -15,7 +15,7 @@ public class ClickableObject : MonoBehaviour
 
 	public virtual void Start()
 	{
-		this.gameObject.layer = LayerMask.NameToLayer("house");
+		if (setHouseLayer) this.gameObject.layer = LayerMask.NameToLayer("house");
 	}
 
 	public virtual void Update()

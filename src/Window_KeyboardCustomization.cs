@@ -120,7 +120,7 @@ public class Window_KeyboardCustomization : MonoBehaviour
 			UpdateLineText(prevSelectedIdx);
 		}
 		else
-			if (firstClickIndex >= 0 && Time.time - firstClickTime <= 0.5f)
+			if (firstClickIndex == idx && Time.time - firstClickTime <= 0.5f)
 			{
 				if (Time.time - firstClickTime < 0.5f)
 				{
