@@ -92,8 +92,6 @@ public class Reed : MonoBehaviour
 			return;
 		}
 		Mesh mesh = meshFilter.mesh;
-		if(!mesh)
-			mesh = new Mesh();		
 		
 		mesh.Clear();
 		mesh.vertices = vertices;

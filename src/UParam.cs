@@ -98,8 +98,7 @@ public class UParam : MonoBehaviour
 
 	public virtual bool CanBuild()
 	{
-		UParam param = Upgrades.GetParam((int)previous);
-		return (!(param != null)) ? true : (param.GetVal() >= previousVal);
+		return IsPreviousAvailable();
 	}
 
 	public virtual bool IsPreviousAvailable()
