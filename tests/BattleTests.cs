@@ -151,7 +151,13 @@ public class BattleTests
 		Assert.Equal("A", Hex("hexAttack", At(10, 9)).name);
 
 		// a hex marked as a lift where no lift stands
-		Level(() => { Put("human/Unit_Militia_1", 6, 9); BattleLevel.Obj("LiftHex").AddComponent<MapElement>().mapObject = eMapObject.lift; GameObject.Find("LiftHex").transform.position = Map.Cube2World(C(7, 9)); });
+		Level(() =>
+		{
+			Put("human/Unit_Militia_1", 6, 9);
+			MapElement liftHex = BattleLevel.Obj("LiftHex").AddComponent<MapElement>();
+			liftHex.mapObject = eMapObject.lift;
+			liftHex.transform.position = Map.Cube2World(C(7, 9));
+		});
 		BattleLevel.ClickUnit(At(6, 9));
 		Twice(HexAt("hexMove", C(8, 9)));
 		Assert.NotNull(At(8, 9));
