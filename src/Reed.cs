@@ -92,6 +92,8 @@ public class Reed : MonoBehaviour
 			return;
 		}
 		Mesh mesh = meshFilter.mesh;
+		if(!mesh)
+			mesh = new Mesh();		
 		
 		mesh.Clear();
 		mesh.vertices = vertices;

@@ -98,7 +98,8 @@ public class UParam : MonoBehaviour
 
 	public virtual bool CanBuild()
 	{
-		return IsPreviousAvailable();
+		UParam param = Upgrades.GetParam((int)previous);
+		return (!(param != null)) ? true : (param.GetVal() >= previousVal);
 	}
 
 	public virtual bool IsPreviousAvailable()
