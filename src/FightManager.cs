@@ -204,6 +204,10 @@ public class FightManager : MonoBehaviour
 
 	public void  ProcessClickUnit(Unit u)
 	{
+		if (busy)
+		{
+			return;
+		}
 		target = null;
 		path = null;
 		selectedHex = null;
@@ -1127,6 +1131,7 @@ public class FightManager : MonoBehaviour
 		{
 			busy = true;
 			StartCoroutine(PrepareUndoMove());
+			undoMoveButton.SetActive(false);
 			hexSelect.SetActive(false);
 			yield return StartCoroutine(selected.Move(path));
 			busy = false;
@@ -1156,6 +1161,7 @@ public class FightManager : MonoBehaviour
 		if (selected != null && path != null)
 		{
 			busy = true;
+			undoMoveButton.SetActive(false);
 			hexSelect.SetActive(false);
 			yield return StartCoroutine(selected.Move(path));
 			busy = false;

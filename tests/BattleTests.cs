@@ -162,6 +162,22 @@ public class BattleTests
 		Twice(HexAt("hexMove", C(8, 9)));
 		Assert.NotNull(At(8, 9));
 		Assert.Empty(EngineHost.errors);
+
+		// the undo of the previous move waits while the unit walks again
+		Level(() => { Put("human/Unit_Militia_1", 6, 9); Put("greenskin/Unit_Melee_1", 20, 20, eParty.enemy); });
+		mil = At(6, 9);
+		BattleLevel.ClickUnit(mil);
+		Twice(HexAt("hexMove", C(7, 9)));
+		BattleLevel.ClickUnit(mil);
+		h = HexAt("hexMove", C(9, 9));
+		BattleLevel.ClickHex(h);
+		BattleLevel.ClickHex(h);
+		BattleLevel.ClickUI(BattleLevel.undoButton);
+		Idle();
+		Assert.Equal(C(9, 9), mil.GetPos());
+		Assert.Equal(12 - 3 * 3, mil.MoveRange());
+		BattleLevel.ClickUI(BattleLevel.undoButton);
+		Assert.Equal(C(7, 9), mil.GetPos());
 	}
 
 	[Fact]

@@ -174,6 +174,9 @@ public class LookTests
 		Assert.Empty(Hex("hexMove", 5, 10).GetComponent<ArmourIcon>().gameobjects);
 		old.SendMessage("SetUnit", E);
 		Go(M, 8, 9);
+		BattleLevel.ClickUI(list[1].gameObject);
+		Assert.True(Until(() => BattleLevel.fight.hexSelect.activeSelf));
+		Assert.Same(M, FightManager.selected);
 		Hit();
 		Assert.True(Until(() => E.count < 9 && f.counter == E.count));
 		Assert.True((E.transform.position + Vector3.up * 2 - f.transform.position).magnitude < 0.01f);
