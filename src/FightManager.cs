@@ -740,7 +740,7 @@ public class FightManager : MonoBehaviour
 		}
 		moveHex[0] = selected.GetPos();
 		Unit[] targets = UnitManager.GetUnitsInRange(selected.pos, selected.attackRangeMin, selected.attackRange, selected.party, !selected.mortar, true);
-		Unit[] u = new Unit[UnitManager.CountAllUnits()];
+		Unit[] u = new Unit[UnitManager.GetAllUnits().Length];
 		int k = 0;
 		if (targets != null)
 		{

@@ -348,6 +348,15 @@ public class BattleTests
 		BattleLevel.ClickUnit(mil);
 		Twice(HexAt("hexMove", C(10, 12)));
 		Assert.Equal(C(10, 12), mil.GetPos());
+
+		// a lone militia can reach two enemy gates and a goblin
+		Level(() =>
+		{
+			Put("human/Unit_Militia_1", 7, 12); Put("greenskin/Unit_Melee_1", 9, 13, eParty.enemy);
+			foreach (int y in new[] { 10, 11 }) Put("greenskin/Unit_Melee_1", 9, y, eParty.enemy).gameObject.AddComponent<Gate>().GetComponent<Unit>().simple = true;
+		});
+		BattleLevel.ClickUnit(At(7, 12));
+		Assert.Equal(3, BattleLevel.Hexes("hexAttack").Length);
 	}
 
 	[Fact]
