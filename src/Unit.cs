@@ -484,7 +484,7 @@ public class Unit : MonoBehaviour {
 				break;
 			}
 
-			if(UnitManager.IsEnemyArmedUnitAround(h, party))
+			if(UnitManager.IsEnemyArmedUnitAround(h, party) && MoveRange()>=Map.GetMoveCost(h, type))
 				moveRange=0;
 			else
 				moveRange=moveRange-Map.GetMoveCost(h, type);

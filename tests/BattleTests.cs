@@ -290,6 +290,12 @@ public class BattleTests
 		Assert.True(mil.CanDoSomething() && orc.CanDoSomething() && friend.CanDoSomething());
 		Assert.Equal(12, mil.MoveRange());
 		Assert.False(F.enemyTurnText.gameObject.activeSelf);
+
+		// an orc six hexes away walks its four, not a fifth into the militia's zone of control
+		Level(() => { Put("human/Unit_Militia_1", 14, 19); Put("greenskin/Unit_Orc_1", 20, 19, eParty.enemy); });
+		orc = At(20, 19);
+		EndTurn();
+		Assert.Equal(2, Map.Distance(orc.GetPos(), C(14, 19)));
 	}
 
 	[Fact]
