@@ -1226,6 +1226,8 @@ public class Unit : MonoBehaviour {
 		transform.eulerAngles=rot;
 
 		moveRange=undoMoveRange;
+		chargeMul=1;
+		chargeDir=Vector3.zero;
 
 		if(soldiersVisible) ShowSoldiers();
 

@@ -234,6 +234,15 @@ public class BattleTests
 		Assert.Equal(90 - 18 * 0.3f * 0.9f, pikes.HP, 3);
 		Assert.Equal("Attack result\nShield: -20%\nPikes: +100%\nHP: -19\nMen: -1", Attack(At(3, 20), wolf));
 		Assert.Equal(90 - 12 * 2 * 0.8f, wolf.HP, 3);
+
+		// an undone move leaves no charge behind
+		Level(() => { Put("human/Unit_Calvary_1", 5, 13); Put("greenskin/Unit_Orc_1", 6, 13, eParty.enemy); });
+		cav = At(5, 13);
+		BattleLevel.ClickUnit(cav);
+		Twice(HexAt("hexMove", C(7, 11)));
+		Assert.Equal(C(7, 11), cav.GetPos());
+		BattleLevel.ClickUI(BattleLevel.undoButton);
+		Assert.DoesNotContain("Charge", Attack(cav, At(6, 13)));
 	}
 
 	[Fact]
