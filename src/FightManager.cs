@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using UnityScript.Lang;
 using System.Collections;
 
@@ -502,39 +501,39 @@ public class FightManager : MonoBehaviour
 		}
 		if (hexesH != null)
 		{
-			foreach (GameObject u1 in hexesH)
+			foreach (GameObject j in hexesH)
 			{
-				if (u1.activeSelf)
+				if (j.activeSelf)
 				{
-					u1.SetActive(false);
+					j.SetActive(false);
 				}
 			}
 		}
 		if (hexesAM != null)
 		{
-			foreach (GameObject c1 in hexesAM)
+			foreach (GameObject j in hexesAM)
 			{
-				if (c1.activeSelf)
+				if (j.activeSelf)
 				{
-					c1.SetActive(false);
+					j.SetActive(false);
 				}
 			}
 		}
 		if (hexesR != null)
 		{
-			foreach (GameObject e1 in hexesR)
+			foreach (GameObject j in hexesR)
 			{
-				if (e1.activeSelf)
+				if (j.activeSelf)
 				{
-					e1.SetActive(false);
+					j.SetActive(false);
 				}
 			}
 		}
 		if (hexesJ != null)
 		{
-			foreach (GameObject g1 in hexesJ)
+			foreach (GameObject j in hexesJ)
 			{
-				GameObject.Destroy(g1);
+				GameObject.Destroy(j);
 			}
 			hexesJ = null;
 		}
@@ -1081,7 +1080,6 @@ public class FightManager : MonoBehaviour
 		float uC = 1;
 		i = path.Length+1;
 		Vector3 init = Lch[i] - Lch[i-1];
-		i = path.Length+1;
 		while (i > 1 && uC < 2.4f)
 		{
 			if (init == Lch[i-1] - Lch[i-2])

@@ -187,7 +187,7 @@ public class SaveLoadManager : MonoBehaviour
 			saveStr += units[i].GetSaveString() + "#";
 
 		saveStr += Skirmish.GetSaveString() + "#";
-		saveStr += (Skirmish.skirmish ? Skirmish.difficulty : (int)Player.GetDifficulty()) + "#";
+		saveStr += (Skirmish.skirmish ? Skirmish.difficulty : Player.GetDifficulty()) + "#";
 
 		SaveWrapper.SetString(prefix + Player.currentMission, saveStr);
 		SaveWrapper.SetString(lastSaveMission, Player.currentMission);
@@ -203,14 +203,13 @@ public class SaveLoadManager : MonoBehaviour
 
 		if(string.IsNullOrEmpty(saveStr)) return -1;
 
-		string[] str = saveStr.Split(new char[] {"#"[0]});
+		string[] str = saveStr.Split(new char[] {'#'});
 		if(str[0] != saveVersionID) return -1;
-		int skirm = int.Parse(str[5]);
-		int index = skirm;
-		if(str.Length > index+7 && str[index +7].Length > 0)
+		int unitsCount = int.Parse(str[5]);
+		if(str.Length > unitsCount+7 && str[unitsCount +7].Length > 0)
 		{
 			int dif = -1;
-			int.TryParse(str[index+7], out dif);
+			int.TryParse(str[unitsCount+7], out dif);
 			return dif;
 		}
 		return -1;
@@ -226,7 +225,7 @@ public class SaveLoadManager : MonoBehaviour
 
 			if(!string.IsNullOrEmpty(saveStr))
 			{
-				string[] str = saveStr.Split(new char[] {"#"[0]});
+				string[] str = saveStr.Split(new char[] {'#'});
 				if(str[0] == saveVersionID)
 				{
 					Mission.LoadFromString(str[1]);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using UnityScript.Lang;
 
 [System.Serializable]
@@ -29,34 +28,30 @@ public class ShopBuilding : MonoBehaviour
 		CreateButtons(scrolls1, 1);
 
 		float y = pos.y + plusY;
-		Vector3 got = leveldescr[0].transform.position;
-		float npcY = got.y = y;
-		Vector3 tmpVec6 = got;
-		leveldescr[0].transform.position = tmpVec6;
+		Vector3 descrPos = leveldescr[0].transform.position;
+		descrPos.y = y;
+		leveldescr[0].transform.position = descrPos;
 		pos.y = pos.y - dy;
 		CreateButtons(scrolls2, 2);
 		
 		float y2 = pos.y + plusY;
-		Vector3 got2 = leveldescr[1].transform.position;
-		float npcY2 = got2.y = y2;
-		Vector3 tmpVec7 = got2;
-		leveldescr[1].transform.position = tmpVec7;
+		Vector3 descrPos2 = leveldescr[1].transform.position;
+		descrPos2.y = y2;
+		leveldescr[1].transform.position = descrPos2;
 		pos.y = pos.y - dy;
 		CreateButtons(scrolls3, 3);
 		
 		float y3 = pos.y + plusY;
-		Vector3 got3 = leveldescr[2].transform.position;
-		float npcY3 = got3.y = y3;
-		Vector3 tmpVec8 = got3;
-		leveldescr[2].transform.position = tmpVec8;
+		Vector3 descrPos3 = leveldescr[2].transform.position;
+		descrPos3.y = y3;
+		leveldescr[2].transform.position = descrPos3;
 		pos.y = pos.y - dy;
 		CreateButtons(scrolls4, 4);
 		
 		float y4 = pos.y + plusY;
-		Vector3 got4 = leveldescr[3].transform.position;
-		float npcY4 = got4.y = y4;
-		Vector3 tmpVec9 = got4;
-		leveldescr[3].transform.position = tmpVec9;
+		Vector3 descrPos4 = leveldescr[3].transform.position;
+		descrPos4.y = y4;
+		leveldescr[3].transform.position = descrPos4;
 		pos.y = pos.y - dy;
 		CreateButtons(scrolls5, 5);
 		
@@ -72,16 +67,16 @@ public class ShopBuilding : MonoBehaviour
 	{
 		int u = (int)upgrade;
 		uPar = Upgrades.GetParam((int)upgrade);
-		if (!uPar) textName.text = (("Wrong upgrade: ")) + (upgrade); else
+		if (!uPar) textName.text = "Wrong upgrade: " + upgrade; else
 		{
 		int val = uPar.GetVal();
 		uCost = uPar.UpgradePriceGem();
-		textName.text = Trl.Get(("tUpgrade_") + (u));
-		textDescription.text = Trl.GetFormat("tHouseLevel", ((string.Empty)) + (val), ((string.Empty)) + (uPar.maxVal));
-		if (val < uPar.maxVal) if (uCost == 1) textDescription.text = textDescription.text + (((((("         ")) + (Trl.Get("tUpgradeCost1"))))));
+		textName.text = Trl.Get("tUpgrade_" + u);
+		textDescription.text = Trl.GetFormat("tHouseLevel", string.Empty + val, string.Empty + uPar.maxVal);
+		if (val < uPar.maxVal) if (uCost == 1) textDescription.text = textDescription.text + "         " + Trl.Get("tUpgradeCost1");
 		else
-		textDescription.text = textDescription.text + (((((("        ")) + (Trl.GetFormat("tUpgradeCost", ((string.Empty)) + (uCost)))))));
-		textDescription.text = textDescription.text + (((((("\n")) + (Trl.GetFormat((("tUpgrade_")) + (u) + ("_D"), ((string.Empty)) + (uPar.GetVal())))))));
+		textDescription.text = textDescription.text + "        " + Trl.GetFormat("tUpgradeCost", string.Empty + uCost);
+		textDescription.text = textDescription.text + "\n" + Trl.GetFormat("tUpgrade_" + u + "_D", string.Empty + uPar.GetVal());
 		
 		textDescription.gameObject.SendMessage("TextChanged");
 		upgradeButton.SetActive(val < uPar.maxVal && Player.GetGems() >= uCost);
@@ -101,9 +96,8 @@ public class ShopBuilding : MonoBehaviour
 		int len = sc.Length;
 		while (i < len)
 		{
-			Vector3 pos1 = pos;
 			Quaternion rot = scrollWindowPrefab.transform.rotation;
-			GameObject go = (GameObject) UnityEngine.Object.Instantiate(scrollWindowPrefab, pos1, rot);
+			GameObject go = (GameObject) UnityEngine.Object.Instantiate(scrollWindowPrefab, pos, rot);
 			go.transform.parent = scrollWindowPrefab.transform.parent;
 			ScrollShopButton ssb = (ScrollShopButton)go.GetComponent(typeof(ScrollShopButton));
 			ssb.Setup(sc[i], level);

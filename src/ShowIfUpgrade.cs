@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System.Collections;
 using System;
 using UnityScript.Lang;
@@ -30,15 +29,9 @@ public class ShowIfUpgrade : MonoBehaviour
 	
 	public virtual void Show(bool v)
 	{
-		IEnumerator tempEnum1 = UnityRuntimeServices.GetEnumerator(transform);
-		IEnumerator e = tempEnum1;
-		while (e.MoveNext())
+		foreach (Transform tr in transform)
 		{
-			object o = e.Current;
-			if (!(o is Transform)) o = RuntimeServices.Coerce(o, typeof(Transform));
-			Transform tr = (Transform)o;
 			tr.gameObject.SetActive(v);
-			UnityRuntimeServices.Update(e, tr);
 		}
 	}
 }

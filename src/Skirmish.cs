@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System.Collections;
 using System;
 using UnityScript.Lang;
@@ -102,16 +101,16 @@ public class Skirmish : MonoBehaviour
 		GameObject go;
 		while (true)
 		{
-		go = GameObject.Find(("SKIRMISH_ENEMY_") + (i));
+		go = GameObject.Find("SKIRMISH_ENEMY_" + i);
 		if (!go) break;
 		i++;
 		}
 		int rnd = UnityEngine.Random.Range(1, i);
-		enemyStart = GameObject.Find(("SKIRMISH_ENEMY_") + (rnd));
+		enemyStart = GameObject.Find("SKIRMISH_ENEMY_" + rnd);
 		i = 1;
 		while (true)
 		{
-		go = GameObject.Find(("SKIRMISH_ENEMY_") + (i));
+		go = GameObject.Find("SKIRMISH_ENEMY_" + i);
 		if (!go) break;
 		if (i != rnd) UnityEngine.Object.Destroy(go);
 		i++;
@@ -124,13 +123,8 @@ public class Skirmish : MonoBehaviour
 		int start = UnityEngine.Random.Range(0, 20 - q);
 		SkirmishArmy army = SkirmishArmyManager.GetArmy(race, difficulty);
 		int bosses = 1 + difficulty / 2;
-		IEnumerator tempEnum1 = UnityRuntimeServices.GetEnumerator(enemyStart.transform);
-		IEnumerator e = tempEnum1;
-		while (e.MoveNext())
+		foreach (Transform tr in enemyStart.transform)
 		{
-			object o = e.Current;
-			if (!(o is Transform)) o = RuntimeServices.Coerce(o, typeof(Transform));
-			Transform tr = (Transform)o;
 			if (start > 0) start--;
 			else
 			{
@@ -158,7 +152,6 @@ public class Skirmish : MonoBehaviour
 			tu.SendMessage("SetParty", eParty.enemy);
 			if (mobj == eMapObject.wall || mobj == eMapObject.enforced) tu.SendMessage("SetViewRange", 1); else tu.SendMessage("SetViewRange", 99);
 			tu.SendMessage("SetHero", spawnHero);
-			UnityRuntimeServices.Update(e, tr);
 			}
 		}
 	}
@@ -181,15 +174,15 @@ public class Skirmish : MonoBehaviour
 	
 	public static string GetSaveString()
 	{
-		if (!skirmish) return ("0");
+		if (!skirmish) return "0";
 		int r = (int)race;
-		return ((((((((difficulty) + ("@")) + (r))) + ("@")) + (seed))));
+		return difficulty + "@" + r + "@" + seed;
 	}
 	
 	public static void LoadFromString(string str)
 	{
 		if (!skirmish) return;
-		string[] ar = str.Split("@"[0]);
+		string[] ar = str.Split('@');
 		if (ar.Length < 3) return;
 		difficulty = int.Parse(ar[0]);
 		race = (eRace)int.Parse(ar[1]);

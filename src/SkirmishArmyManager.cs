@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System.Collections;
 using System;
 using UnityScript.Lang;
@@ -24,15 +23,9 @@ public class SkirmishArmyManager : MonoBehaviour
 	{
 		SkirmishArmy[] ar = new SkirmishArmy[32];
 		int cnt = 0;
-		IEnumerator tempEnum1 = UnityRuntimeServices.GetEnumerator(transform);
-		IEnumerator e = tempEnum1;
-		while (e.MoveNext())
+		foreach (Transform tr in transform)
 		{
-			object o = e.Current;
-			if (!(o is Transform)) o = RuntimeServices.Coerce(o, typeof(Transform));
-			Transform tr = (Transform)o;
 			SkirmishArmy sa = (SkirmishArmy)tr.gameObject.GetComponent(typeof(SkirmishArmy));
-			UnityRuntimeServices.Update(e, tr);
 			if (!sa) continue;
 			if (sa.race == race && (int)sa.difficulty == difficulty)
 			{

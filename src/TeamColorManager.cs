@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
 
@@ -39,15 +38,15 @@ public class TeamColorManager : MonoBehaviour
             Debug.LogError("TeamColorManager.Init called after destroyed");
             return;
         }
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("_PARAMETERS/TeamColorManager") as GameObject);
-        UnityEngine.Object.DontDestroyOnLoad(gameObject);
-        TeamColorManager.instance = (TeamColorManager)gameObject.GetComponent(typeof(TeamColorManager));
+        GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("_PARAMETERS/TeamColorManager") as GameObject);
+        UnityEngine.Object.DontDestroyOnLoad(go);
+        TeamColorManager.instance = (TeamColorManager)go.GetComponent(typeof(TeamColorManager));
         if (TeamColorManager.texture == null)
         {
             TeamColorManager.texture = new UnityEngine.Texture[TeamColorManager.instance.maxTextureNum];
             for (int i = 0; i < TeamColorManager.instance.maxTextureNum; i++)
             {
-                TeamColorManager.texture[i] = Resources.Load(RuntimeServices.op_Addition("FLAGS/Flag_", i)) as UnityEngine.Texture;
+                TeamColorManager.texture[i] = Resources.Load("FLAGS/Flag_" + i) as UnityEngine.Texture;
             }
         }
     }
@@ -73,18 +72,17 @@ public class TeamColorManager : MonoBehaviour
         {
             TeamColorManager.Init();
         }
-        FlagSetup flagSetup = null;
-        FlagSetup[] array = TeamColorManager.instance.flagSetup;
-        for (int i = 0; i < array.Length; i++)
+        FlagSetup result = null;
+        for (int i = 0; i < TeamColorManager.instance.flagSetup.Length; i++)
         {
-            FlagSetup flagSetup2 = array[i];
-            if (flagSetup2.team == team)
+            FlagSetup setup = TeamColorManager.instance.flagSetup[i];
+            if (setup.team == team)
             {
-                flagSetup = flagSetup2;
+                result = setup;
                 break;
             }
         }
-        return flagSetup;
+        return result;
     }
     public static void SetupMaterial(eTeam team, Material m)
     {
@@ -158,9 +156,9 @@ public class TeamColorManager : MonoBehaviour
         {
             return;
         }
-        UnityEngine.GameObject gameObject = TeamColorManager.instance.gameObject;
+        UnityEngine.GameObject go = TeamColorManager.instance.gameObject;
         TeamColorManager.instance = null;
-        UnityEngine.Object.Destroy(gameObject);
+        UnityEngine.Object.Destroy(go);
         TeamColorManager.Init();
     }
     public static JSONObject GetSave()
@@ -169,18 +167,18 @@ public class TeamColorManager : MonoBehaviour
         {
             TeamColorManager.Init();
         }
-        JSONObject jSONObject = new JSONObject(JSONObject.Type.OBJECT);
-        string str = RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, TeamColorManager.raceIndex.Length), "@");
+        JSONObject save = new JSONObject(JSONObject.Type.OBJECT);
+        string str = string.Empty + TeamColorManager.raceIndex.Length + "@";
         for (int i = 0; i < TeamColorManager.raceIndex.Length; i++)
         {
             FlagSetup flagSetup = TeamColorManager.instance.flagSetup[(int)TeamColorManager.raceIndex[i]];
-            str = RuntimeServices.op_Addition(str, RuntimeServices.op_Addition(TeamColorManager.Color2String(flagSetup.color1), "@"));
-            str = RuntimeServices.op_Addition(str, RuntimeServices.op_Addition(TeamColorManager.Color2String(flagSetup.color2), "@"));
-            str = RuntimeServices.op_Addition(str, RuntimeServices.op_Addition(TeamColorManager.Color2String(flagSetup.color3), "@"));
-            str = RuntimeServices.op_Addition(str, RuntimeServices.op_Addition(flagSetup.textureNum, "@"));
+            str = str + TeamColorManager.Color2String(flagSetup.color1) + "@";
+            str = str + TeamColorManager.Color2String(flagSetup.color2) + "@";
+            str = str + TeamColorManager.Color2String(flagSetup.color3) + "@";
+            str = str + flagSetup.textureNum + "@";
         }
-        jSONObject.AddField("FS", str);
-        return jSONObject;
+        save.AddField("FS", str);
+        return save;
     }
     public static void LoadSave(JSONObject save)
     {
@@ -192,45 +190,45 @@ public class TeamColorManager : MonoBehaviour
         {
             return;
         }
-        string text = string.Empty;
-        save.GetField(ref text, "FS");
-        string[] array = text.Split(new char[]
+        string str = string.Empty;
+        save.GetField(ref str, "FS");
+        string[] parts = str.Split(new char[]
         {
-            "@"[0]
+            '@'
         });
-        if (array.Length < 5)
+        if (parts.Length < 5)
         {
             return;
         }
-        int num = int.Parse(array[0]);
-        for (int i = 0; i < num && i < TeamColorManager.raceIndex.Length; i++)
+        int count = int.Parse(parts[0]);
+        for (int i = 0; i < count && i < TeamColorManager.raceIndex.Length; i++)
         {
             FlagSetup flagSetup = TeamColorManager.instance.flagSetup[(int)TeamColorManager.raceIndex[i]];
-            int num2 = 1 + i * 4;
-            flagSetup.color1 = TeamColorManager.String2Color(array[num2]);
-            flagSetup.color2 = TeamColorManager.String2Color(array[num2 + 1]);
-            flagSetup.color3 = TeamColorManager.String2Color(array[num2 + 2]);
-            flagSetup.textureNum = int.Parse(array[num2 + 3]);
+            int first = 1 + i * 4;
+            flagSetup.color1 = TeamColorManager.String2Color(parts[first]);
+            flagSetup.color2 = TeamColorManager.String2Color(parts[first + 1]);
+            flagSetup.color3 = TeamColorManager.String2Color(parts[first + 2]);
+            flagSetup.textureNum = int.Parse(parts[first + 3]);
         }
     }
     public static string Color2String(UnityEngine.Color c)
     {
-        int num = (int)(c.r * 99f);
-        int num2 = (int)(c.g * 99f);
-        int num3 = (int)(c.b * 99f);
-        num2 *= 100;
-        num3 *= 10000;
-        int i = num + num2 + num3;
-        return RuntimeServices.op_Addition(string.Empty, i);
+        int r = (int)(c.r * 99f);
+        int g = (int)(c.g * 99f);
+        int b = (int)(c.b * 99f);
+        g *= 100;
+        b *= 10000;
+        int i = r + g + b;
+        return string.Empty + i;
     }
     public static UnityEngine.Color String2Color(string s)
     {
-        int num = int.Parse(s);
-        float r = (float)(num % 100);
-        num /= 100;
-        float g = (float)(num % 100);
-        num /= 100;
-        float b = (float)(num % 100);
+        int packed = int.Parse(s);
+        float r = packed % 100;
+        packed /= 100;
+        float g = packed % 100;
+        packed /= 100;
+        float b = packed % 100;
         return new UnityEngine.Color(r / 99f, g / 99f, b / 99f);
     }
     public new void Main()

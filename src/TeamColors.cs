@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -16,12 +15,12 @@ public class TeamColors : MonoBehaviour
         Transform parent = base.transform;
         while (parent && !this.team)
         {
-            this.team = (Team)((GameObject)parent.gameObject).GetComponent(typeof(Team));
+            this.team = (Team)parent.gameObject.GetComponent(typeof(Team));
             parent = parent.parent;
         }
         if (!this.team)
         {
-            Debug.Log(RuntimeServices.op_Addition("Team not found",((UnityEngine.GameObject)base.gameObject).name));
+            Debug.Log("Team not found" + gameObject.name);
             UnityEngine.Object.Destroy(this);
             yield break;
         }
@@ -35,12 +34,11 @@ public class TeamColors : MonoBehaviour
         {
             TeamColors.ar = new TeamColors[1024];
         }
-        TeamColors[] array = TeamColors.ar;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < TeamColors.ar.Length; i++)
         {
-            if (!array[i])
+            if (!TeamColors.ar[i])
             {
-                array[i] = tc;
+                TeamColors.ar[i] = tc;
                 break;
             }
         }
@@ -51,12 +49,11 @@ public class TeamColors : MonoBehaviour
         {
             return;
         }
-        TeamColors[] array = TeamColors.ar;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < TeamColors.ar.Length; i++)
         {
-            if (array[i])
+            if (TeamColors.ar[i])
             {
-                array[i].UpdateColorsLocal();
+                TeamColors.ar[i].UpdateColorsLocal();
             }
         }
     }

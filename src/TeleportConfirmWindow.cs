@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 public class TeleportConfirmWindow : MonoBehaviour
@@ -10,7 +9,7 @@ public class TeleportConfirmWindow : MonoBehaviour
 	public virtual void SetUnit(Unit u)
 	{
 		unit = u;
-		text.text = Trl.GetFormat("tTeleportConfirm", unit.uName, ((string.Empty)) + (u.TeleportCost()));
+		text.text = Trl.GetFormat("tTeleportConfirm", unit.uName, string.Empty + u.TeleportCost());
 	}
 	
 	public virtual void TeleportNow()

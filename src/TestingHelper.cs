@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -82,7 +81,7 @@ public class TestingHelper : MonoBehaviour
             MUI_setup_Scaler.currTestResolutionsIndex = 0;
         }
         Screen.SetResolution(MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].width, MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].height, false);
-        this.messageResolution = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Resolution changed to: ", MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].width), "x"), MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].height), " ("), MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].screenshotName), ")");
+        this.messageResolution = "Resolution changed to: " + MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].width + "x" + MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].height + " (" + MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].screenshotName + ")";
         this.messageResolutionEndTime = Time.unscaledTime + 3f;
     }
     public virtual bool IsUIHidden()
@@ -109,25 +108,25 @@ public class TestingHelper : MonoBehaviour
         }
         if (this.interfaceHidden)
         {
-            GameObject gameObject = GameObject.Find("MUI_Camera");
-            if (!gameObject)
+            GameObject go = GameObject.Find("MUI_Camera");
+            if (!go)
             {
-                gameObject = GameObject.Find("Player/MUI_Camera");
+                go = GameObject.Find("Player/MUI_Camera");
             }
-            if (!gameObject)
+            if (!go)
             {
-                gameObject = GameObject.Find("PlayerBase/MUI_Camera");
+                go = GameObject.Find("PlayerBase/MUI_Camera");
             }
-            if (gameObject)
+            if (go)
             {
-                gameObject.SetActive(false);
-                this.hiddenCam = gameObject;
+                go.SetActive(false);
+                this.hiddenCam = go;
             }
-            gameObject = GameObject.Find("NAPISY/window");
-            if (gameObject)
+            go = GameObject.Find("NAPISY/window");
+            if (go)
             {
-                gameObject.SetActive(false);
-                this.hiddenLabel = gameObject;
+                go.SetActive(false);
+                this.hiddenLabel = go;
             }
             return;
         }
@@ -154,23 +153,23 @@ public class TestingHelper : MonoBehaviour
     public virtual void PrepareScreenShotNum(bool allRes)
     {
         TestingHelper.screenNum++;
-        string text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, MUI_Screen.width), "x"), MUI_Screen.height);
+        string resolution = string.Empty + MUI_Screen.width + "x" + MUI_Screen.height;
         if (MUI_setup_Scaler.currTestResolutionsIndex >= 0 || allRes)
         {
-            text = MUI_setup_Scaler.testResolutions[0].screenshotName;
+            resolution = MUI_setup_Scaler.testResolutions[0].screenshotName;
         }
-        string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Screenshot_", TestingHelper.screenNum.ToString("0000")), "_"), text), ".png");
+        string fileName = "Screenshot_" + TestingHelper.screenNum.ToString("0000") + "_" + resolution + ".png";
     }
     public virtual void TakeScreenshot(string suffix)
     {
-        string text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, MUI_Screen.width), "x"), MUI_Screen.height);
+        string resolution = string.Empty + MUI_Screen.width + "x" + MUI_Screen.height;
         if (MUI_setup_Scaler.currTestResolutionsIndex >= 0)
         {
-            text = MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].screenshotName;
+            resolution = MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].screenshotName;
         }
-        string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Screenshot_", TestingHelper.screenNum.ToString("0000")), "_"), text), suffix);
-        text2 = RuntimeServices.op_Addition(text2, ".png");
-        Application.CaptureScreenshot(text2);
+        string fileName = "Screenshot_" + TestingHelper.screenNum.ToString("0000") + "_" + resolution + suffix;
+        fileName = fileName + ".png";
+        Application.CaptureScreenshot(fileName);
     }
     public virtual IEnumerator TakeScreenshotAllRes()
     {
@@ -178,7 +177,7 @@ public class TestingHelper : MonoBehaviour
         while (MUI_setup_Scaler.currTestResolutionsIndex < MUI_setup_Scaler.testResolutions.Length)
         {
             Screen.SetResolution(MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].width, MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].height, false);
-            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Resolution changed to ", MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].width), "x"), MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].height), " "), MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].screenshotName));
+            Debug.Log("Resolution changed to " + MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].width + "x" + MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].height + " " + MUI_setup_Scaler.testResolutions[MUI_setup_Scaler.currTestResolutionsIndex].screenshotName);
             yield return null;
             yield return null;
             yield return new WaitForEndOfFrame();
@@ -202,11 +201,11 @@ public class TestingHelper : MonoBehaviour
     }
     public virtual IEnumerator LoadAllMissions()
     {
-        int num;
-        for (num = 0; num < MissionManager.data.Length; num++)
+        int i;
+        for (i = 0; i < MissionManager.data.Length; i++)
         {
-            string name = MissionManager.data[num].scene_name;
-            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("---- Loading ", name), " ----"));
+            string name = MissionManager.data[i].scene_name;
+            Debug.Log("---- Loading " + name + " ----");
             Player.SetCurrentMission(name);
             SaveLoadManager.ClearSaveNow();
             yield return null;

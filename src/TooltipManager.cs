@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
 
@@ -72,11 +71,11 @@ public class TooltipManager : MonoBehaviour
         }
         Ray ray = MUI_Input.GetCamera().ScreenPointToRay(mousePosition);
         RaycastHit raycastHit = default(RaycastHit);
-        int mask = (int)MUI_Input.GetMUIlayerMask();
-        int additionalMUIlayerMask = (int)MUI_Input.GetAdditionalMUIlayerMask();
+        int mask = MUI_Input.GetMUIlayerMask();
+        int additionalMUIlayerMask = MUI_Input.GetAdditionalMUIlayerMask();
         if (Physics.Raycast(ray, out raycastHit, 100f, mask | additionalMUIlayerMask))
         {
-            TooltipText tooltipText = (TooltipText)((GameObject)raycastHit.collider.gameObject).GetComponent(typeof(TooltipText));
+            TooltipText tooltipText = (TooltipText)raycastHit.collider.gameObject.GetComponent(typeof(TooltipText));
             this.hitTargetPoint = raycastHit.point;
             return tooltipText;
         }
@@ -89,7 +88,7 @@ public class TooltipManager : MonoBehaviour
         string text = Trl.Get(target.text);
         if (target.kbdShortcut != KbdShortcut.None)
         {
-            text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition("\n", Trl.GetFormat("tShortcutLabelFormat", KeyboardShortcuts.GetKeyName(target.kbdShortcut))));
+            text = text + "\n" + Trl.GetFormat("tShortcutLabelFormat", KeyboardShortcuts.GetKeyName(target.kbdShortcut));
         }
         this.tooltipText.text = text;
         Vector3 size = this.tooltipText.renderer.bounds.size;

@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
 
@@ -7,7 +6,7 @@ public class Track_Disable : MonoBehaviour
 {
     public void OnDisable()
     {
-        Debug.LogError(RuntimeServices.op_Addition("Tracked Disable on :", ((UnityEngine.GameObject)base.gameObject).name));
+        Debug.LogError("Tracked Disable on :" + gameObject.name);
     }
     public new void Main()
     {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 
 [Serializable]
@@ -69,7 +68,7 @@ public class UI_Chest : MonoBehaviour
 		{
 			icon[j].gameObject.SetActive(true);
 			icon[j].material = ScrollsParam.Get(chest.scroll).icon;
-			this.text[j].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, chest.scrollCount), "x");
+			this.text[j].text = string.Empty + chest.scrollCount + "x";
 			j++;
 		}
 
@@ -77,7 +76,7 @@ public class UI_Chest : MonoBehaviour
 		{
 			icon[j].gameObject.SetActive(true);
 			icon[j].material = ScrollsParam.Get(chest.scroll2).icon;
-			text[j].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, chest.scroll2Count), "x");
+			text[j].text = string.Empty + chest.scroll2Count + "x";
 			j++;
 		}
 
@@ -85,7 +84,7 @@ public class UI_Chest : MonoBehaviour
 		{
 			icon[j].gameObject.SetActive(true);
 			icon[j].material = goldMaterial;
-			text[j].text = RuntimeServices.op_Addition(string.Empty, gold);
+			text[j].text = string.Empty + gold;
 			j++;
 		}
 	}

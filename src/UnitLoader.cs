@@ -18,7 +18,7 @@ public class UnitLoader : MonoBehaviour
 			var level = param.GetVal();
 			if (level < 1) continue;
 			var upgradeName = i.ToString();
-			var parts = upgradeName.Split("_"[0]);
+			var parts = upgradeName.Split('_');
 			if (parts.Length != 2) continue;
 			if (parts[0] != racePrefix && !param.premium)
 			{
@@ -44,7 +44,7 @@ public class UnitLoader : MonoBehaviour
 	{
 		if (level < 1) return null;
 		var upgradeName = uID.ToString();
-		var parts = upgradeName.Split("_"[0]);
+		var parts = upgradeName.Split('_');
 		return parts.Length == 2 ? ("Units/" + parts[0] + "/Unit_" + parts[1] + "_" + level) : null;
 	}
 
