@@ -73,16 +73,16 @@ public class AdsRewardVideoButton : MonoBehaviour {
 			return;
 		}
 
-		int[] weights = new int[4];
+		int[] weights = new int[(int)eVideoRewardType.num];
 		int total = 0;
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < (int)eVideoRewardType.num; i++) {
 			total += int.Parse(parameters[i]);
 			weights[i] = total;
 		}
 
 		currType = eVideoRewardType.gold;
 		int roll = Random.Range(0, total);
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < (int)eVideoRewardType.num; i++) {
 			if (roll < weights[i]) {
 				currType = (eVideoRewardType)i;
 				break;

@@ -112,7 +112,7 @@ public class AnimatedCharacter : MonoBehaviour
 		
 		stateChangerCD = 1;
 		state = BodyState.move;
-		ChangeState(0);
+		ChangeState((int)BodyState.idle);
 		var targetY = Map.GetH(transform.position);
 		var pT = transform.position;
 		pT.y = targetY;
@@ -124,7 +124,7 @@ public class AnimatedCharacter : MonoBehaviour
 		if (!IsAlive()) return;
 		
 		if (state == BodyState.move)
-		ChangeState(0);
+		ChangeState((int)BodyState.idle);
 		var targetY = Map.GetH(transform.position);
 		var pT = transform.position;
 		pT.y = targetY;
@@ -162,14 +162,14 @@ public class AnimatedCharacter : MonoBehaviour
 				m = Map.Get(Map.World2Cube(transform.position));
 				if(m == eMapObject.stairs || m == eMapObject.wall) raytrace = true;
 			}
-			ChangeState(1);
+			ChangeState((int)BodyState.move);
 			
 		}
 		else
 		{
 			transform.position = pos;
 			moveTime = 0;
-			ChangeState(0);
+			ChangeState((int)BodyState.idle);
 		}
 	
 	}
@@ -442,8 +442,8 @@ public class AnimatedCharacter : MonoBehaviour
 			}
 		}
 		
-		var dist = bones.animation[animAttack].length - attackHitDelay;
-		yield return new WaitForSeconds(dist);
+		var remainingTime = bones.animation[animAttack].length - attackHitDelay;
+		yield return new WaitForSeconds(remainingTime);
 		
 		if (state != BodyState.attack) yield break ;
 		ChangeState((int)BodyState.idle);

@@ -21,10 +21,10 @@ public class BaseTasks : MonoBehaviour
 	public virtual void UpdateTasks()
 	{
 		InfoWindow.Hide();
-		if (!Upgrades.Has(2) && Player.GetGems() > 0) Message.Show(Trl.Get("tBaseTask1"));
-		else if (Upgrades.GetParam(5).GetUnitsCount() < 2 && Player.GetGold() > 29) Message.Show(Trl.Get("tBaseTask2"));
-		else if (Upgrades.GetParam(2).GetVal() < 3 && Player.GetGems() > 0) Message.Show(Trl.Get("tBaseTask3"));
-		else if (Upgrades.GetParam(2).GetVal() < 3 && Player.GetGems() < 1) Message.Show(Trl.Get("tBaseTask4"));
+		if (!Upgrades.Has((int)eUpgrade.human_ArmySize) && Player.GetGems() > 0) Message.Show(Trl.Get("tBaseTask1"));
+		else if (Upgrades.GetParam((int)eUpgrade.human_Militia).GetUnitsCount() < 2 && Player.GetGold() > 29) Message.Show(Trl.Get("tBaseTask2"));
+		else if (Upgrades.GetParam((int)eUpgrade.human_ArmySize).GetVal() < 3 && Player.GetGems() > 0) Message.Show(Trl.Get("tBaseTask3"));
+		else if (Upgrades.GetParam((int)eUpgrade.human_ArmySize).GetVal() < 3 && Player.GetGems() < 1) Message.Show(Trl.Get("tBaseTask4"));
 	}
 
 	public virtual void Main()

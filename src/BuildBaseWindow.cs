@@ -52,7 +52,7 @@ public class BuildBaseWindow : MonoBehaviour
 	{
 		MUI_Input.RemoveLayer("baseElement");
 		Message.Hide();
-		if ((bool) dummy)
+		if (dummy)
 		{
 			GameObject.Destroy(dummy);
 		}
@@ -67,11 +67,11 @@ public class BuildBaseWindow : MonoBehaviour
 		prefabButtonCategory.SetActive(true);
 		prefabButtonObject.SetActive(true);
 		var buttonScale = prefabButtonCategory.transform.localScale.y;
-		categoryButtons = new GameObject[5];
+		categoryButtons = new GameObject[(int)eBuildCategory.num];
 		int count = 0;
 		foreach (Transform t in elements)
 		{
-			if ((bool) t.GetComponent(typeof(BuildElement)))
+			if (t.GetComponent(typeof(BuildElement)))
 			{
 				count++;
 			}
@@ -79,7 +79,7 @@ public class BuildBaseWindow : MonoBehaviour
 		buildButtons = new GameObject[count];
 		index = 0;
 		int c = 0;
-		while (c < 5)
+		while (c < (int)eBuildCategory.num)
 		{
 			categoryButtons[c] = (GameObject) GameObject.Instantiate(prefabButtonCategory, prefabButtonCategory.transform.position - Vector3.up * c * buttonScale, Quaternion.identity);
 			categoryButtons[c].SendMessage("MUI_SetParam", c);
@@ -87,14 +87,14 @@ public class BuildBaseWindow : MonoBehaviour
 			foreach (Transform t in elements)
 			{
 				BuildElement be = (BuildElement) t.GetComponent(typeof(BuildElement));
-				if (!(bool) be || (int) be.category != c)
+				if (!be || (int) be.category != c)
 				{
 					continue;
 				}
 				buildButtons[index] = (GameObject) GameObject.Instantiate(prefabButtonObject, prefabButtonObject.transform.position + new Vector3(pos % 4 * buttonScale, (-c - pos / 4) * buttonScale, 0), Quaternion.identity);
 				buildButtons[index].SendMessage("MUI_SetParam", be.id);
 				buildButtons[index].name = string.Empty + c;
-				if ((bool) be.GetRegular())
+				if (be.GetRegular())
 				{
 					var icon = (GameObject) GameObject.Instantiate(be.GetRegular());
 					icon.transform.parent = buildButtons[index].transform;
@@ -127,7 +127,7 @@ public class BuildBaseWindow : MonoBehaviour
 		}
 		foreach (GameObject go in buildButtons)
 		{
-			if ((bool) go)
+			if (go)
 			{
 				go.SetActive(go.name == string.Empty + cat);
 			}
@@ -170,7 +170,7 @@ public class BuildBaseWindow : MonoBehaviour
 	
 	public virtual void Build()
 	{
-		if (!(bool) dummy)
+		if (!dummy)
 		{
 			return;
 		}
@@ -184,7 +184,7 @@ public class BuildBaseWindow : MonoBehaviour
 	
 	public virtual void CancelBuild()
 	{
-		if (!(bool) dummy)
+		if (!dummy)
 		{
 			return;
 		}
@@ -203,7 +203,7 @@ public class BuildBaseWindow : MonoBehaviour
 	
 	public virtual void Choose(int i)
 	{
-		if ((bool) dummy)
+		if (dummy)
 		{
 			GameObject.Destroy(dummy);
 		}
@@ -214,7 +214,7 @@ public class BuildBaseWindow : MonoBehaviour
 		foreach (Transform t in elements)
 		{
 			BuildElement be = (BuildElement) t.GetComponent(typeof(BuildElement));
-			if ((bool) be && be.id == id)
+			if (be && be.id == id)
 			{
 				dummy = (GameObject) GameObject.Instantiate(t.gameObject, pos, Quaternion.identity);
 				Vector3 euler = dummy.transform.eulerAngles;
@@ -256,7 +256,7 @@ public class BuildBaseWindow : MonoBehaviour
 	
 	public virtual void UpdateDummy()
 	{
-		if ((bool) dummy)
+		if (dummy)
 		{
 			Vector3 euler = dummy.transform.eulerAngles;
 			euler.y = angle;
@@ -275,7 +275,7 @@ public class BuildBaseWindow : MonoBehaviour
 			}
 			return;
 		}
-		if ((bool) dummy && (bool) MUI_Input.hitObject)
+		if (dummy && MUI_Input.hitObject)
 		{
 			if (MUI_Input.hitObject.transform.parent == dummy.transform)
 			{
@@ -284,7 +284,7 @@ public class BuildBaseWindow : MonoBehaviour
 			}
 			return;
 		}
-		if ((bool) dummy && drag && MUI_Input.drag)
+		if (dummy && drag && MUI_Input.drag)
 		{
 			var mask = LayerMask.GetMask("ground");
 			var ray = ((Camera) CameraMove.t.GetComponent(typeof(Camera))).ScreenPointToRay(Input.mousePosition);

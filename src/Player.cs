@@ -317,7 +317,7 @@ public class Player
 	
 	public static uint GenerateSaveUID()
 	{
-		return (uint)( 1 + (Random.Range(0f,1f) +(float)System.DateTime.Now.Second/60f + (float)System.DateTime.Now.Millisecond/1000f)*10000000);
+		return (uint)( 1 + (Random.Range(0f,1f) +System.DateTime.Now.Second/60f + System.DateTime.Now.Millisecond/1000f)*10000000);
 	}
 
 	public static void ClearSave(bool deleteOnCloud)
@@ -464,11 +464,9 @@ public class Player
 	
 	public static string GetCurrentRacePrefix()
 	{
-		string race = "human";
-		
 		eRace er = (eRace)currentRace;
 		if(er == eRace.num) er = eRace.human;
-		return ((eRace)er).ToString();
+		return er.ToString();
 	}
 
 	public static void AddGems(int a)
@@ -619,7 +617,7 @@ public class Player
 
 	public static int GetTeamSize()
 	{
-        return currentRace != 0 ? 9 : Upgrades.GetParam(3).GetVal()+6;
+        return currentRace != 0 ? 9 : Upgrades.GetParam((int)eUpgrade.human_TeamSize).GetVal()+6;
 	}
 	
 	public static Scrolls GetScrolls()
@@ -705,7 +703,7 @@ public class Player
 	{
 		Init();
 		int i;
-		for(i = 1; i < 5; i++)
+		for(i = 1; i < (int)eRace.num; i++)
 		{
 			if(HasRaceUnlocked((eRace)i))
 				return true;
@@ -719,11 +717,11 @@ public class Player
 		switch(r)
 		{
 			case eRace.greenskin:
-				return Upgrades.Has(200);
+				return Upgrades.Has((int)eUpgrade.greenskin_Race);
 			case eRace.elf:
-				return Upgrades.Has(300);
+				return Upgrades.Has((int)eUpgrade.elf_Race);
 			case eRace.dwarf:
-				return Upgrades.Has(100);
+				return Upgrades.Has((int)eUpgrade.dwarf_Race);
 		}
 		return false;
 	}

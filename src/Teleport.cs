@@ -40,7 +40,7 @@ public class Teleport : MonoBehaviour
 		{
 		if (CanTeleport())
 		if (selected)
-		if ((UnityEngine.Object)MUI_Input.hitObjectUp == (UnityEngine.Object)gameObject)
+		if (MUI_Input.hitObjectUp == gameObject)
 		{
 		currentTeleport = this;
 		UI_Teleport.Show();
@@ -48,8 +48,8 @@ public class Teleport : MonoBehaviour
 		selected = false;
 		}
 		else if (MUI_Input.hitObject)
-		if (!selected && (UnityEngine.Object)MUI_Input.hitObject == (UnityEngine.Object)gameObject) selected = true; else
-		if (selected && (UnityEngine.Object)MUI_Input.hitObject != (UnityEngine.Object)gameObject) selected = false;
+		if (!selected && MUI_Input.hitObject == gameObject) selected = true; else
+		if (selected && MUI_Input.hitObject != gameObject) selected = false;
 	}
 	
 	public static void CreateUnit(Unit unit)
@@ -57,13 +57,12 @@ public class Teleport : MonoBehaviour
 		if (!currentTeleport) return;
 		if (!unit) return;
 		GameObject go = (GameObject) UnityEngine.Object.Instantiate(unit.gameObject, currentTeleport.transform.position, Quaternion.identity);
-		if ((Team)go.GetComponent(typeof(Team))) ((Team)go.GetComponent(typeof(Team))).team = (eTeam)(((Team)go.GetComponent(typeof(Team))).team + 1);
+		if ((Team)go.GetComponent(typeof(Team))) ((Team)go.GetComponent(typeof(Team))).team = ((Team)go.GetComponent(typeof(Team))).team + 1;
 		{
-		int[] units = teleportedUnits;
-		int len = units.Length;
+		int len = teleportedUnits.Length;
 		for (int i = 0; i < len; i++)
 		{
-		int val = units[i];
+		int val = teleportedUnits[i];
 		if (val < 0)
 		{
 		teleportedUnits[i] = (int)unit.upgrade;
@@ -72,7 +71,7 @@ public class Teleport : MonoBehaviour
 		}
 		}
 		int teleportCost = unit.teleportCost;
-		if (Upgrades.GetParam(98).GetVal() > 0) teleportCost /= 2;
+		if (Upgrades.GetParam((int)eUpgrade.cheapTeleport).GetVal() > 0) teleportCost /= 2;
 		Mission.AddGold(-teleportCost);
 		SoundManager.Play(eSoundFX.spell_spawn, currentTeleport.gameObject);
 	}
@@ -88,12 +87,11 @@ public class Teleport : MonoBehaviour
 		{
 			result = 0;
 			{
-				int[] units = teleportedUnits;
-				int length = units.Length;
+				int length = teleportedUnits.Length;
 				for (int i = 0; i < length; i++)
 				{
-					int unit = units[i];
-					if (unit == upgrade)
+					int id = teleportedUnits[i];
+					if (id == upgrade)
 					{
 						result++;
 					}
@@ -106,14 +104,14 @@ public class Teleport : MonoBehaviour
 	public static int GetCapacity()
 	{
 		int t = 0;
-		UParam u = Upgrades.GetParam(96);
+		UParam u = Upgrades.GetParam((int)eUpgrade.resetTeleport);
 		if (u && u.GetVal() > 0) t = Mission.turn / 5;
 		if (Skirmish.skirmish)
 		{
 			return Mathf.Min(7, 7 + t - GetAllTeleportedUnitsCount());
 		}
-		UParam u2 = Upgrades.GetParam(2);
-		UParam u3 = Upgrades.GetParam(99);
+		UParam u2 = Upgrades.GetParam((int)eUpgrade.human_ArmySize);
+		UParam u3 = Upgrades.GetParam((int)eUpgrade.extraTeleportSlot);
 		return u2 && u3 ? Mathf.Min(7, t + u2.GetVal() + u3.GetVal() - GetAllTeleportedUnitsCount()) : 0;
 	}
 	
@@ -133,12 +131,11 @@ public class Teleport : MonoBehaviour
 		{
 			result = 0;
 			{
-				int[] units = teleportedUnits;
-				int length = units.Length;
+				int length = teleportedUnits.Length;
 				for (int i = 0; i < length; i++)
 				{
-					int unit = units[i];
-					if (unit > -1)
+					int id = teleportedUnits[i];
+					if (id > -1)
 					{
 						result++;
 					}
@@ -150,12 +147,12 @@ public class Teleport : MonoBehaviour
 	
 	public static string GetSaveString()
 	{
-		string s = ((((string.Empty)) + (GetAllTeleportedUnitsCount()))) + ("@");
+		string s = string.Empty + GetAllTeleportedUnitsCount() + "@";
 		if (teleportedUnits != null)
 		{
 			for (int i = 0; i < 16; i++)
 			{
-				if (teleportedUnits[i] > -1) s = ((((((s) + (teleportedUnits[i]))) + ("@"))));
+				if (teleportedUnits[i] > -1) s = s + teleportedUnits[i] + "@";
 			}
 		}
 		return s;
@@ -171,7 +168,7 @@ public class Teleport : MonoBehaviour
 		teleportedUnits[i] = -1;
 		i++;
 		}
-		string[] ar = str.Split("@"[0]);
+		string[] ar = str.Split('@');
 		int cnt = int.Parse(ar[0]);
 		if (cnt == 0) return;
 		for (int j = 0; j < cnt; j++)

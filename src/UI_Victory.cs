@@ -22,10 +22,9 @@ public class UI_Victory : MonoBehaviour
 	public virtual void VictoryNow()
 	{
 		shown = true;
-		GameObject[] array = hideUI;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < hideUI.Length; i++)
 		{
-			array[i].SetActive(false);
+			hideUI[i].SetActive(false);
 		}
 		window.SetActive(true);
 		SaveLoadManager.Victory();
@@ -34,10 +33,10 @@ public class UI_Victory : MonoBehaviour
 			VictorySkirmish();
 			return;
 		}
-		string text = "t" + Player.currentMission + "_Victory";
-		if (Trl.Has(text))
+		string key = "t" + Player.currentMission + "_Victory";
+		if (Trl.Has(key))
 		{
-			this.text.text = Trl.Get(text);
+			this.text.text = Trl.Get(key);
 		}
 		else
 		{
@@ -48,71 +47,70 @@ public class UI_Victory : MonoBehaviour
 		{
 			stars = Player.GetDifficulty();
 		}
-		int num = 100 + stars * 50;
-		int num2 = 0;
+		int gold = 100 + stars * 50;
+		int gems = 0;
 		if (Player.GetDifficulty() == Player.GetDifficultyWithoutOverwrite())
 		{
-			num2 = ((stars < 3) ? 1 : 0);
+			gems = ((stars < 3) ? 1 : 0);
 		}
-		num *= 10 + Upgrades.GetParam(22).GetVal();
-		num /= 10;
-		num += Mission.gold;
-		int num3 = UnitManager.CountUnits(eParty.player);
-		if (num < 0)
+		gold *= 10 + Upgrades.GetParam((int)eUpgrade.human_ExtraMissionGold).GetVal();
+		gold /= 10;
+		gold += Mission.gold;
+		int unitCount = UnitManager.CountUnits(eParty.player);
+		if (gold < 0)
 		{
-			num = 0;
+			gold = 0;
 		}
-		this.text.text = this.text.text + "\n\n" + Trl.GetFormat("tRewardGoldGems", string.Empty + num, string.Empty + num3 + " x 10 = " + num3 * 10, string.Empty + num2);
+		this.text.text = this.text.text + "\n\n" + Trl.GetFormat("tRewardGoldGems", string.Empty + gold, string.Empty + unitCount + " x 10 = " + unitCount * 10, string.Empty + gems);
 		Player.Victory(Player.GetDifficulty() == Player.GetDifficultyWithoutOverwrite());
-		Player.AddGems(num2);
-		Player.AddGold(num);
-		Player.AddGold(num3 * 10);
+		Player.AddGems(gems);
+		Player.AddGold(gold);
+		Player.AddGold(unitCount * 10);
 	}
 
 	public virtual void VictorySkirmish()
 	{
 		text.text = Trl.Get("tVictoryMsg");
-		int num = ((Skirmish.difficulty > 1) ? 1 : 0);
+		int gems = ((Skirmish.difficulty > 1) ? 1 : 0);
 		MissionManager.SetStars(Player.currentMission, 1);
-		int num2 = 150 + Skirmish.difficulty * 50;
-		num2 *= 10 + Upgrades.GetParam(22).GetVal();
-		num2 /= 10;
-		num2 += Mission.gold;
-		int num3 = UnitManager.CountUnits(eParty.player);
-		if (num2 < 0)
+		int gold = 150 + Skirmish.difficulty * 50;
+		gold *= 10 + Upgrades.GetParam((int)eUpgrade.human_ExtraMissionGold).GetVal();
+		gold /= 10;
+		gold += Mission.gold;
+		int unitCount = UnitManager.CountUnits(eParty.player);
+		if (gold < 0)
 		{
-			num2 = 0;
+			gold = 0;
 		}
-		text.text = text.text + "\n\n" + Trl.GetFormat("tRewardGoldGems", string.Empty + num2, string.Empty + num3 + " x 10 = " + num3 * 10, string.Empty + num);
+		text.text = text.text + "\n\n" + Trl.GetFormat("tRewardGoldGems", string.Empty + gold, string.Empty + unitCount + " x 10 = " + unitCount * 10, string.Empty + gems);
 		Player.Victory(true);
-		Player.AddGems(num);
-		Player.AddGold(num2);
-		Player.AddGold(num3 * 10);
+		Player.AddGems(gems);
+		Player.AddGold(gold);
+		Player.AddGold(unitCount * 10);
 	}
 
 	public static void TestVictoryWithoutGameplay(string missionID)
 	{
 		int stars = MissionManager.GetStars(missionID);
-		int num = ((stars < 3) ? 1 : 0);
-		int num2 = 100 + stars * 50;
-		num2 *= 10 + Upgrades.GetParam(22).GetVal();
-		num2 /= 10;
+		int gems = ((stars < 3) ? 1 : 0);
+		int gold = 100 + stars * 50;
+		gold *= 10 + Upgrades.GetParam((int)eUpgrade.human_ExtraMissionGold).GetVal();
+		gold /= 10;
 		if (missionID != MissionManager.instance.tutorialMission)
 		{
 			MissionManager.AddStar(missionID);
 		}
-		Player.AddGems(num);
-		Player.AddGold(num2);
+		Player.AddGems(gems);
+		Player.AddGold(gold);
 		Player.SaveToDisk();
 	}
 
 	public virtual void DefeatNow(string t)
 	{
 		shown = true;
-		GameObject[] array = hideUI;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < hideUI.Length; i++)
 		{
-			array[i].SetActive(false);
+			hideUI[i].SetActive(false);
 		}
 		window.SetActive(true);
 		text.text = t;

@@ -216,7 +216,7 @@ public class Unit : MonoBehaviour {
 		if(mo==eMapObject.noMoveNoShoot || mo==eMapObject.noMove || mo==eMapObject.house) CameraMove.LookAt(transform.position);
 
 		CheckVisibility();
-		castCount=Upgrades.GetParam(21).GetVal();
+		castCount=Upgrades.GetParam((int)eUpgrade.human_ScrollCount).GetVal();
 
 		ready=true;
 	}
@@ -353,7 +353,7 @@ public class Unit : MonoBehaviour {
 
 	public void NewTurn() {
 		endTurn=false;
-		castCount=Upgrades.GetParam(21).GetVal();
+		castCount=Upgrades.GetParam((int)eUpgrade.human_ScrollCount).GetVal();
 		moveRange=maxMoveRange;
 		NewTurnScrolls();
 		if(simple) return;
@@ -948,7 +948,7 @@ public class Unit : MonoBehaviour {
 	}
 
 	public int TeleportCost() {
-		if(Upgrades.GetParam(98).GetVal()>0)
+		if(Upgrades.GetParam((int)eUpgrade.cheapTeleport).GetVal()>0)
 			return teleportCost/2;
 		else
 			return teleportCost;

@@ -55,7 +55,7 @@ public class WorldManager : MonoBehaviour {
   
   public void Update()  {
     if (activeNation != ourNation) return;
-    if ((bool)MUI_Input.hitObject) {
+    if (MUI_Input.hitObject) {
       if (MUI_Input.hitObject.tag == "terrain") {
         terrainHit = true;
         return;
@@ -68,7 +68,7 @@ public class WorldManager : MonoBehaviour {
       Clear();
     }
     if (MUI_Input.bUp)  {
-      if ((bool)MUI_Input.hitObjectUp)
+      if (MUI_Input.hitObjectUp)
         if (MUI_Input.hitObjectUp.tag == "terrain") {
           if (terrainHit) ProceedTerrainHit(MUI_Input.hitPoint);
         }
@@ -184,7 +184,7 @@ public class WorldManager : MonoBehaviour {
   }
   
   public void InitAlliance() {
-      alliance = new bool[13];
+      alliance = new bool[(int)eNation.num];
       for (int i = 0; i < alliance.Length; i++) alliance[i] = false;
   }
 
@@ -214,7 +214,7 @@ public class WorldManager : MonoBehaviour {
 
   public void EndTurn() {
     Clear();
-    activeNation = (eNation) (activeNation+1);
+    activeNation = activeNation+1;
     if (activeNation == eNation.num) activeNation = eNation.human1;
     if (activeNation == ourNation) PlayerTurn();
     else AITurn();
@@ -255,7 +255,7 @@ public class WorldManager : MonoBehaviour {
       Player.AddGold(-mineralSearchPrice);
       {
         int i = (int)(aPos.x + aPos.y);
-        Worldmap.SetField(aPos, 11 + (i%2));
+        Worldmap.SetField(aPos, (int)eField.hillsRich + (i%2));
       }
       WorldmapHex.UpdateNow();
       yield return null;
