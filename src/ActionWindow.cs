@@ -19,16 +19,16 @@ public class ActionWindow : MonoBehaviour
 		text.text = t;
 		text.gameObject.SendMessage("BreakNow");
 		Vector3 size = text.renderer.bounds.size / MUI_data.scale;
-		float num = size.y + 2f;
+		float height = size.y + 2f;
 		Vector3 scale = bkg.transform.localScale;
-		scale.y = num;
+		scale.y = height;
 		bkg.transform.localScale = scale;
 		Vector3 bkgPos = bkg.transform.localPosition;
-		bkgPos.y = num / 2f;
+		bkgPos.y = height / 2f;
 		bkg.transform.localPosition = bkgPos;
 		bkg.gameObject.SendMessage("Calculate");
 		Vector3 iconPos = icon.localPosition;
-		iconPos.y = num - 1.3f;
+		iconPos.y = height - 1.3f;
 		icon.localPosition = iconPos;
 	}
 

@@ -10,11 +10,11 @@ public class ArmourIcon : MonoBehaviour
 
 	public virtual void OnEnable()
 	{
-		int num = Map.GetArmor(Map.World2Cube(transform.position)) / 10;
+		int iconCount = Map.GetArmor(Map.World2Cube(transform.position)) / 10;
 		prefab.SetActive(true);
-		gameobjects = new GameObject[num];
-		for (int i = 0; i < num; i++) {
-			gameobjects[i] = (GameObject)UnityEngine.Object.Instantiate(prefab, prefab.transform.position + Vector3.right * 0.8f * (i - num / 2), prefab.transform.rotation);
+		gameobjects = new GameObject[iconCount];
+		for (int i = 0; i < iconCount; i++) {
+			gameobjects[i] = (GameObject)UnityEngine.Object.Instantiate(prefab, prefab.transform.position + Vector3.right * 0.8f * (i - iconCount / 2), prefab.transform.rotation);
 			gameobjects[i].transform.parent = transform;
 		}
 		prefab.SetActive(false);

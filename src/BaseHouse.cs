@@ -34,10 +34,10 @@ public class BaseHouse : MonoBehaviour
 		this.uParam = Upgrades.GetParam((int)this.upgrade);
 		this.units = new GameObject[this.uParam.maxVal + 16];
 		this.gameObject.layer = LayerMask.NameToLayer("house");
-		int num = 1;
+		int index = 1;
 		if (this.spawnUnitPos) {
 			foreach (Transform t in this.spawnUnitPos) {
-				this.posU[num++] = t.position - this.spawnUnitPos.position;
+				this.posU[index++] = t.position - this.spawnUnitPos.position;
 			}
 		}
 	}

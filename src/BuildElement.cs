@@ -35,10 +35,10 @@ public class BuildElement : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		if (!(bool) regular)
+		if (!regular)
 		{
 			Transform child = transform.GetChild(0);
-			if ((bool) child)
+			if (child)
 			{
 				regular = child.gameObject;
 			}
@@ -47,19 +47,19 @@ public class BuildElement : MonoBehaviour
 	
 	public virtual void CreateGreen()
 	{
-		if (!(bool) green)
+		if (!green)
 		{
 			green = (GameObject) GameObject.Instantiate(regular, regular.transform.position, regular.transform.rotation);
 			green.layer = LayerMask.NameToLayer("baseElement");
 			BoxCollider col = (BoxCollider) green.AddComponent(typeof(BoxCollider));
 			green.transform.parent = transform;
-			if ((bool) green.renderer)
+			if (green.renderer)
 			{
 				green.renderer.material = ChangeMaterial.GetGreen(green.renderer.sharedMaterial);
 			}
 			foreach (Transform t in green.transform)
 			{
-				if ((bool) t.renderer)
+				if (t.renderer)
 				{
 					t.renderer.material = ChangeMaterial.GetGreen(t.renderer.sharedMaterial);
 				}
@@ -69,19 +69,19 @@ public class BuildElement : MonoBehaviour
 	
 	public virtual void CreateRed()
 	{
-		if (!(bool) red)
+		if (!red)
 		{
 			red = (GameObject) GameObject.Instantiate(regular, regular.transform.position, regular.transform.rotation);
 			red.layer = LayerMask.NameToLayer("baseElement");
 			BoxCollider col = (BoxCollider) red.AddComponent(typeof(BoxCollider));
 			red.transform.parent = transform;
-			if ((bool) red.renderer)
+			if (red.renderer)
 			{
 				red.renderer.material = ChangeMaterial.GetRed(red.renderer.sharedMaterial);
 			}
 			foreach (Transform t in red.transform)
 			{
-				if ((bool) t.renderer)
+				if (t.renderer)
 				{
 					t.renderer.material = ChangeMaterial.GetRed(t.renderer.sharedMaterial);
 				}
@@ -91,26 +91,26 @@ public class BuildElement : MonoBehaviour
 	
 	public virtual void SetGreen()
 	{
-		if (!(bool) green)
+		if (!green)
 		{
 			CreateGreen();
 		}
 		regular.SetActive(false);
-		if ((bool) green)
+		if (green)
 		{
 			green.SetActive(true);
 		}
-		if ((bool) red)
+		if (red)
 		{
 			red.SetActive(false);
 		}
 		MeshCollider col = (MeshCollider) GetComponent(typeof(MeshCollider));
-		if ((bool) col)
+		if (col)
 		{
 			col.enabled = false;
 		}
 		MapElement me = (MapElement) GetComponent(typeof(MapElement));
-		if ((bool) me)
+		if (me)
 		{
 			me.enabled = false;
 		}
@@ -118,26 +118,26 @@ public class BuildElement : MonoBehaviour
 	
 	public virtual void SetRed()
 	{
-		if (!(bool) red)
+		if (!red)
 		{
 			CreateRed();
 		}
 		regular.SetActive(false);
-		if ((bool) green)
+		if (green)
 		{
 			green.SetActive(false);
 		}
-		if ((bool) red)
+		if (red)
 		{
 			red.SetActive(true);
 		}
 		MeshCollider col = (MeshCollider) GetComponent(typeof(MeshCollider));
-		if ((bool) col)
+		if (col)
 		{
 			col.enabled = false;
 		}
 		MapElement me = (MapElement) GetComponent(typeof(MapElement));
-		if ((bool) me)
+		if (me)
 		{
 			me.enabled = false;
 		}
@@ -146,11 +146,11 @@ public class BuildElement : MonoBehaviour
 	public virtual void Build()
 	{
 		SetRegular();
-		if ((bool) green)
+		if (green)
 		{
 			GameObject.Destroy(green);
 		}
-		if ((bool) red)
+		if (red)
 		{
 			GameObject.Destroy(red);
 		}
@@ -158,7 +158,7 @@ public class BuildElement : MonoBehaviour
 	
 	public virtual GameObject GetRegular()
 	{
-		if (!(bool) regular)
+		if (!regular)
 		{
 			Transform child = null;
 			foreach (Transform t in transform)
@@ -166,7 +166,7 @@ public class BuildElement : MonoBehaviour
 				child = t;
 				break;
 			}
-			if ((bool) child)
+			if (child)
 			{
 				regular = child.gameObject;
 			}
@@ -177,21 +177,21 @@ public class BuildElement : MonoBehaviour
 	public virtual void SetRegular()
 	{
 		regular.SetActive(true);
-		if ((bool) green)
+		if (green)
 		{
 			green.SetActive(false);
 		}
-		if ((bool) red)
+		if (red)
 		{
 			red.SetActive(false);
 		}
 		MeshCollider col = (MeshCollider) GetComponent(typeof(MeshCollider));
-		if ((bool) col)
+		if (col)
 		{
 			col.enabled = true;
 		}
 		MapElement me = (MapElement) GetComponent(typeof(MapElement));
-		if ((bool) me)
+		if (me)
 		{
 			me.enabled = true;
 		}

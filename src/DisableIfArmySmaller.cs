@@ -17,19 +17,19 @@ public class DisableIfArmySmaller : MonoBehaviour
 
 	public virtual void OnEnable()
 	{
-		bool flag = IsDisabled();
-		this.button.SetActive(!flag);
-		this.info.SetActive(flag);
+		bool disabled = IsDisabled();
+		this.button.SetActive(!disabled);
+		this.info.SetActive(disabled);
 	}
 
 	public virtual bool IsDisabled()
 	{
-		int num = 0;
-		for (eUpgrade eUpgrade = eUpgrade.human_ShieldBearer; (int)eUpgrade < 97; eUpgrade = (eUpgrade)((int)eUpgrade + 1)) {
-			UParam param = Upgrades.GetParam((int)eUpgrade);
-			if ((bool)param && param.unit && param.GetVal() > 0) num += param.unitsCount;
+		int unitCount = 0;
+		for (eUpgrade upgrade = eUpgrade.human_ShieldBearer; (int)upgrade < 97; upgrade = (eUpgrade)((int)upgrade + 1)) {
+			UParam param = Upgrades.GetParam((int)upgrade);
+			if (param && param.unit && param.GetVal() > 0) unitCount += param.unitsCount;
 		}
-		return num < this.amount;
+		return unitCount < this.amount;
 	}
 
 	public virtual void Main()

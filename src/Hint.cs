@@ -15,8 +15,8 @@ public class Hint : MonoBehaviour
 			}
 		} else {
 			((TextMesh)this.GetComponent(typeof(TextMesh))).text = string.Empty;
-			foreach (Transform ch2 in this.transform) {
-				ch2.renderer.enabled = false;
+			foreach (Transform ch in this.transform) {
+				ch.renderer.enabled = false;
 			}
 		}
 	}

@@ -83,11 +83,11 @@ public class HouseGenerator : MonoBehaviour
 			if (list[i] == null) break;
 		}
 		
-		Mesh[] list2 = new Mesh[i];
+		Mesh[] result = new Mesh[i];
 		for (int k = 0; k < i; k++)
-			list2[k] = list[k];
+			result[k] = list[k];
 				
-		return (list2);
+		return (result);
 	}
 	
 	
@@ -228,10 +228,10 @@ public class HouseGenerator : MonoBehaviour
 		
 		pos.y += (h+0.5f)*scaleH;
 		
-		int h2 = Random.Range(floorMin, floorMax + 1);
+		int floors = Random.Range(floorMin, floorMax + 1);
 		
 		Mesh m = M(floor);
-		for (int i = 0; i < h2; i++)
+		for (int i = 0; i < floors; i++)
 		{
 			if (i > 1)
 				m = M(floor);
@@ -249,7 +249,7 @@ public class HouseGenerator : MonoBehaviour
 		}
 		
 		int range = roof.Length;
-		if (h2 < 1) range = 3;
+		if (floors < 1) range = 3;
 		range = R(range);
 		
 		if (R(2) > 0)

@@ -30,9 +30,9 @@ public class Lift : MonoBehaviour
 		if (Lift.lifts == null) return null;
 		foreach (Lift lift in Lift.lifts) {
 			if (lift) {
-				Vector3 vector = lift.platform.position - pos;
-				vector.y = 0f;
-				if (vector.sqrMagnitude < 64) return lift;
+				Vector3 offset = lift.platform.position - pos;
+				offset.y = 0f;
+				if (offset.sqrMagnitude < 64) return lift;
 			}
 		}
 		return null;
@@ -48,18 +48,18 @@ public class Lift : MonoBehaviour
 		h += 0.1f;
 		if (this.platform.position.y < h) {
 			while (this.platform.position.y < h) {
-				float num = this.platform.position.y + Time.deltaTime * 15f;
+				float y = this.platform.position.y + Time.deltaTime * 15f;
 				Vector3 position = this.platform.position;
-				position.y = num;
+				position.y = y;
 				this.platform.position = position;
 				yield return null;
 			}
 		} else if (this.platform.position.y > h) {
 			while (this.platform.position.y > h) {
-				float num2 = this.platform.position.y - Time.deltaTime * 15f;
-				Vector3 position2 = this.platform.position;
-				position2.y = num2;
-				this.platform.position = position2;
+				float y = this.platform.position.y - Time.deltaTime * 15f;
+				Vector3 position = this.platform.position;
+				position.y = y;
+				this.platform.position = position;
 				yield return null;
 			}
 		}

@@ -34,14 +34,13 @@ public class MUI_AutoRotation : MonoBehaviour
 	public virtual void AdjustOrientation()
 	{
 		orientation = Input.deviceOrientation;
-		DeviceOrientation deviceOrientation = orientation;
-		if (deviceOrientation == DeviceOrientation.LandscapeLeft) {
+		if (orientation == DeviceOrientation.LandscapeLeft) {
 			if (landscapeLeft && Screen.orientation != ScreenOrientation.LandscapeLeft) Screen.orientation = ScreenOrientation.LandscapeLeft;
-		} else if (deviceOrientation == DeviceOrientation.LandscapeRight) {
+		} else if (orientation == DeviceOrientation.LandscapeRight) {
 			if (landscapeRight && Screen.orientation != ScreenOrientation.LandscapeRight) Screen.orientation = ScreenOrientation.LandscapeRight;
-		} else if (deviceOrientation == DeviceOrientation.Portrait) {
+		} else if (orientation == DeviceOrientation.Portrait) {
 			if (portrait && Screen.orientation != ScreenOrientation.Portrait) Screen.orientation = ScreenOrientation.Portrait;
-		} else if (deviceOrientation == DeviceOrientation.PortraitUpsideDown) if (portraitUpsideDown && Screen.orientation != ScreenOrientation.PortraitUpsideDown) Screen.orientation = ScreenOrientation.PortraitUpsideDown;
+		} else if (orientation == DeviceOrientation.PortraitUpsideDown) if (portraitUpsideDown && Screen.orientation != ScreenOrientation.PortraitUpsideDown) Screen.orientation = ScreenOrientation.PortraitUpsideDown;
 	}
 
 	public virtual void Main()

@@ -72,14 +72,14 @@ public partial class MUI_multipage_text : MonoBehaviour
 
 	private void ShowLines()
 	{
-		string text = string.Empty;
-		int num = Mathf.Min(this.lines.Length, this.lineToShow + maxLines);
-		bool flag = false;
-		bool flag2 = false;
+		string pageText = string.Empty;
+		int end = Mathf.Min(this.lines.Length, this.lineToShow + maxLines);
+		bool centered = false;
+		bool afterPageBreak = false;
 		pageStart = lineToShow;
 		int i = lineToShow;
-		for (; i < num; i++) {
-			if ((i == lineToShow || i == num - 1) && IsEmpty(lines[i])) {
+		for (; i < end; i++) {
+			if ((i == lineToShow || i == end - 1) && IsEmpty(lines[i])) {
 				continue;
 			}
 			if (lines[i] == "<page_break>") {
@@ -87,32 +87,32 @@ public partial class MUI_multipage_text : MonoBehaviour
 					i++;
 					break;
 				}
-				flag2 = true;
+				afterPageBreak = true;
 			} else {
-				int num2 = lines[i].IndexOf("<center>");
-				if (num2 >= 0) {
-					lines[i] = lines[i].Substring(0, num2) + lines[i].Substring(num2 + "<center>".Length);
-					flag = true;
+				int centerPos = lines[i].IndexOf("<center>");
+				if (centerPos >= 0) {
+					lines[i] = lines[i].Substring(0, centerPos) + lines[i].Substring(centerPos + "<center>".Length);
+					centered = true;
 				}
-				if (i != lineToShow && !flag2) text = text + "\n";
-				flag2 = false;
-				text = text + lines[i];
+				if (i != lineToShow && !afterPageBreak) pageText = pageText + "\n";
+				afterPageBreak = false;
+				pageText = pageText + lines[i];
 			}
 		}
 		lineToShow = i;
-		this.text.text = text;
+		this.text.text = pageText;
 		if (!textPosOrgInitialized) {
 			textPosOrgInitialized = true;
 			textPosOrg = this.text.gameObject.transform.localPosition;
 			anchorOrg = this.text.anchor;
 			alignmentOrg = this.text.alignment;
 		}
-		this.text.anchor = !flag ? anchorOrg : TextAnchor.UpperCenter;
-		float num3 = !flag ? textPosOrg.x : 0f;
+		this.text.anchor = !centered ? anchorOrg : TextAnchor.UpperCenter;
+		float textX = !centered ? textPosOrg.x : 0f;
 		Vector3 textPos = this.text.gameObject.transform.localPosition;
-		textPos.x = num3;
+		textPos.x = textX;
 		this.text.gameObject.transform.localPosition = textPos;
-		this.text.alignment = !flag ? alignmentOrg : TextAlignment.Center;
+		this.text.alignment = !centered ? alignmentOrg : TextAlignment.Center;
 		this.buttonNext.SetActive(false);
 		if (lineToShow < this.lines.Length) buttonNext.SetActive(true);
 		else if (buttonClose) buttonClose.SetActive(true);

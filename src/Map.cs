@@ -201,7 +201,7 @@ public class Map : MonoBehaviour
     static public Vector3 Ax2Cube(Vector2 ax) {
         return new Vector3(ax.x, ax.y, - ax.x - ax.y);
     }
-    static public Vector2 Ax3Cube2Ax(Vector3 cube) {
+    static public Vector2 Cube2Ax(Vector3 cube) {
         return new Vector2(cube.x, cube.y);
     }
     static public Vector3 Cube2World(Vector3 hex) {
@@ -246,9 +246,9 @@ public class Map : MonoBehaviour
         return true;
     }
     static public Vector3 CubeRound(Vector3 h) {
-        var rx = (float)Mathf.Round(h.x);
-        var ry = (float)Mathf.Round(h.y);
-        var rz = (float)Mathf.Round(h.z);
+        var rx = Mathf.Round(h.x);
+        var ry = Mathf.Round(h.y);
+        var rz = Mathf.Round(h.z);
  
         var x_diff = Mathf.Abs(rx - h.x);
         var y_diff = Mathf.Abs(ry - h.y);
@@ -523,8 +523,8 @@ public class Map : MonoBehaviour
         var open = new List<Vector3>();
         open.Add(ac);
         while(true) {
-            int wlf = GetLabel(ac);
-            int label = wlf + cost[(int)(type)][(int)Get(ac)];
+            int acLabel = GetLabel(ac);
+            int label = acLabel + cost[(int)(type)][(int)Get(ac)];
             if(label < maxL+1){
                 var ngh = Neighbours(ac);
                 for(int i = 0; i < ngh.Length; i++) {

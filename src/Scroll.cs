@@ -75,7 +75,7 @@ public class Scroll : MonoBehaviour
 
 		case eScroll.weaponDamage50:		ret = (int)(d * 0.5f);	break;
 		case eScroll.weaponDamage75:		ret = (int)(d * 0.75f);	break;
-		case eScroll.weaponDamage100:		ret = (int)(d);	break;
+		case eScroll.weaponDamage100:		ret = d;	break;
 
 		case eScroll.poison_30:				ret = (int)(d * 0.3f);	break;
 		case eScroll.poison_60:				ret = (int)(d * 0.6f);	break;

@@ -184,20 +184,20 @@ public class ScrollManager : MonoBehaviour
 	public virtual bool BuildHexes (Vector3 cPos)
 	{
 		Vector3[] posArr = null; // center pos of all posible Units
-		eCastPlace cCId = sParam.castOn;
-		if (cCId == eCastPlace.anywhere) {
+		eCastPlace castPlace = sParam.castOn;
+		if (castPlace == eCastPlace.anywhere) {
 			posArr = Map.HexesInRange (cPos, castRange);
-		} else if (cCId == eCastPlace.emptyGround) {
+		} else if (castPlace == eCastPlace.emptyGround) {
 			posArr = Map.HexesEmpty (cPos, castRange);
-		} else if (cCId == eCastPlace.armedFriend) {
+		} else if (castPlace == eCastPlace.armedFriend) {
 			posArr = UnitManager.GetUnitsPos (eParty.player, false, cPos, castRange, true, false, true, (eScroll)scrollID);
-		} else if (cCId == eCastPlace.friend) {
+		} else if (castPlace == eCastPlace.friend) {
 			posArr = UnitManager.GetUnitsPos (eParty.player, false, cPos, castRange, true, false, false, (eScroll)scrollID);
-		} else if (cCId == eCastPlace.woundedFriend) {
+		} else if (castPlace == eCastPlace.woundedFriend) {
 			posArr = UnitManager.GetUnitsPos (eParty.player, false, cPos, castRange, true, true, false, (eScroll)scrollID);
-		} else if (cCId == eCastPlace.enemy) {
+		} else if (castPlace == eCastPlace.enemy) {
 			posArr = UnitManager.GetUnitsPos (eParty.player, true, cPos, castRange, true, false, false, (eScroll)scrollID);
-		} else if (cCId == eCastPlace.enemyNoHero) {
+		} else if (castPlace == eCastPlace.enemyNoHero) {
 			posArr = UnitManager.GetUnitsPos (eParty.player, true, cPos, castRange, false, false, false, (eScroll)scrollID);
 		}
 		
@@ -230,7 +230,7 @@ public class ScrollManager : MonoBehaviour
 		Vector3 selectedCube = Map.World2Cube (selectedHex.transform.position);
 		Unit selectedUnit = UnitManager.GetUnitAt (selectedCube);
 		
-		if (selectedUnit && sParam.turns > 0) selectedUnit.AddScroll ((int)scrollID);
+		if (selectedUnit && sParam.turns > 0) selectedUnit.AddScroll (scrollID);
 		
 		if (sParam.castEffect)
 			Instantiate (sParam.castEffect, selectedHex.transform.position, sParam.castEffect.transform.rotation);

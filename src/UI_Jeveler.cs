@@ -13,38 +13,35 @@ public class UI_Jeveler : MonoBehaviour
 	
 	public void Print(string tb, string ts)
 	{
-		var j = this;
-		text.text = Trl.GetFormat("tJevelerInfo", ""+ j.Price());
+		text.text = Trl.GetFormat("tJevelerInfo", ""+ Price());
 		text.text += "\n" + Trl.Get(tb);
 		text.gameObject.SendMessage("TextChanged");
 		
-		textSell.text = Trl.GetFormat("tJevelerSellInfo", ""+ (j.Price() - 200));
+		textSell.text = Trl.GetFormat("tJevelerSellInfo", ""+ (Price() - 200));
 		textSell.text += "\n" + Trl.Get(ts);
 		textSell.gameObject.SendMessage("TextChanged");
 	}
 	
 	public void Buy()
 	{
-		var j = this;
-		if (Player.GetGold() >= j.Price())
+		if (Player.GetGold() >= Price())
 		{
-			Player.AddGold(-j.Price());
+			Player.AddGold(-Price());
 			Player.AddGems(1);
-			j.Print("tGemPurchased", "tJevelerPriceInfo");
+			Print("tGemPurchased", "tJevelerPriceInfo");
 		}
-		else j.Print("tNotEnoghGold", "tJevelerPriceInfo");
+		else Print("tNotEnoghGold", "tJevelerPriceInfo");
 	}
 	
 	public void Sell()
 	{
-		var j = this;
 		if (Player.GetGems() >= 1)
 		{
-			Player.AddGold(j.Price() - 200);
+			Player.AddGold(Price() - 200);
 			Player.AddGems(-1);
-			j.Print("tJevelerPriceInfo", "tGemSold");
+			Print("tJevelerPriceInfo", "tGemSold");
 		}
-		else j.Print("tJevelerPriceInfo", "tNotEnoghGems");
+		else Print("tJevelerPriceInfo", "tNotEnoghGems");
 	}
 	
 	private int Price()

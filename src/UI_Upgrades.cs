@@ -86,7 +86,7 @@ public class UI_Upgrades : MonoBehaviour
 	public virtual void OpenDescripion(UParam upar, Material mat)
 	{
 		uPar = upar;
-		if ((bool)icon)
+		if (icon)
 		{
 			icon.material = mat;
 		}
@@ -98,7 +98,7 @@ public class UI_Upgrades : MonoBehaviour
 		upgradeButton.SetActive(false);
 		getGemButton.SetActive(false);
 		descriptionWindow.SetActive(true);
-		int num = uPar.GetVal();
+		int level = uPar.GetVal();
 		uid = (int)uPar.id;
 		if (Trl.Has("tUpgrade_" + uid + "_name"))
 		{
@@ -108,34 +108,34 @@ public class UI_Upgrades : MonoBehaviour
 		{
 			descriptionTitle.text = Trl.GetNoBreaks("tUpgrade_" + uid);
 		}
-		if (num > 0)
+		if (level > 0)
 		{
-			descriptionTitle.text = descriptionTitle.text + "\n" + Trl.Get("tLevel") + " " + num + "/" + maxVal;
+			descriptionTitle.text = descriptionTitle.text + "\n" + Trl.Get("tLevel") + " " + level + "/" + maxVal;
 		}
 		if (uPar.unit)
 		{
 			if (uPar.premium)
 			{
-				num = maxVal;
+				level = maxVal;
 			}
-			else if (num < 1)
+			else if (level < 1)
 			{
-				num = 1;
+				level = 1;
 			}
 			unitWindow.SetActive(true);
-			Unit unit = UnitLoader.FindUnitByUpgrade((eUpgrade)uid, num);
-			if ((bool)unit)
+			Unit unit = UnitLoader.FindUnitByUpgrade((eUpgrade)uid, level);
+			if (unit)
 			{
-				unit1Text.text = string.Empty + num + "\n" + unit.GetTextForUpgrades();
+				unit1Text.text = string.Empty + level + "\n" + unit.GetTextForUpgrades();
 			}
 			else
 			{
 				unit1Text.text = string.Empty;
 			}
-			unit = UnitLoader.FindUnitByUpgrade((eUpgrade)uid, num + 1);
-			if ((bool)unit)
+			unit = UnitLoader.FindUnitByUpgrade((eUpgrade)uid, level + 1);
+			if (unit)
 			{
-				unit2Text.text = string.Empty + (num + 1) + "\n" + unit.GetTextForUpgrades();
+				unit2Text.text = string.Empty + (level + 1) + "\n" + unit.GetTextForUpgrades();
 			}
 			else
 			{
@@ -198,7 +198,7 @@ public class UI_Upgrades : MonoBehaviour
 			{
 				descriptionText.text += Trl.Get("tNotEnoughGems");
 			}
-			if ((bool)priceText)
+			if (priceText)
 			{
 				priceText.text = string.Empty + uPar.UpgradePriceGem();
 			}
@@ -208,8 +208,8 @@ public class UI_Upgrades : MonoBehaviour
 			UnityEngine.Debug.Log(uPar.id + "  " + uPar.previous);
 			if (Player.GetUpgrade(uPar.previous) < uPar.previousVal)
 			{
-				int num = (int)uPar.previous;
-				descriptionText.text = descriptionText.text + Trl.Get("tNeedUpgrade") + " " + Trl.GetNoBreaks("tUpgrade_" + num) + " " + Trl.Get("tLevel") + " " + uPar.previousVal;
+				int previousId = (int)uPar.previous;
+				descriptionText.text = descriptionText.text + Trl.Get("tNeedUpgrade") + " " + Trl.GetNoBreaks("tUpgrade_" + previousId) + " " + Trl.Get("tLevel") + " " + uPar.previousVal;
 			}
 		}
 		descriptionText.gameObject.SendMessage("BreakNow");

@@ -93,19 +93,19 @@ public class UParam : MonoBehaviour
 	public virtual bool CanUpgrade()
 	{
 		UParam param = Upgrades.GetParam((int)previous);
-		return (!(param != null)) ? (currentVal < maxVal) : (currentVal < maxVal && param.GetVal() >= previousVal);
+		return (param == null) ? (currentVal < maxVal) : (currentVal < maxVal && param.GetVal() >= previousVal);
 	}
 
 	public virtual bool CanBuild()
 	{
 		UParam param = Upgrades.GetParam((int)previous);
-		return (!(param != null)) ? true : (param.GetVal() >= previousVal);
+		return (param == null) ? true : (param.GetVal() >= previousVal);
 	}
 
 	public virtual bool IsPreviousAvailable()
 	{
 		UParam param = Upgrades.GetParam((int)previous);
-		return (!(param != null)) ? true : (param.GetVal() >= previousVal);
+		return (param == null) ? true : (param.GetVal() >= previousVal);
 	}
 
 	public virtual void Reset()

@@ -120,7 +120,7 @@ public class UnitManager : MonoBehaviour
    pos.z = -pos.x - pos.y;
   
    var list = new Unit[units.Length];
-   var num = 0;
+   var count = 0;
    
    for(var i=0; i<units.Length; i++)
      if(units[i])
@@ -133,17 +133,17 @@ public class UnitManager : MonoBehaviour
            {      
              if(visibleOnly && !Map.IsVisible(pos, units[i].pos)) continue;
               
-             list[num] = units[i];
-             num++;
+             list[count] = units[i];
+             count++;
            }
          }
 
-   if(num<1) return null;
+   if(count<1) return null;
    
-   var list2 = new Unit[num];
-   for(var i=0; i<num; i++) list2[i] = list[i];
+   var result = new Unit[count];
+   for(var i=0; i<count; i++) result[i] = list[i];
    
-   return list2;
+   return result;
  }
  
  public static bool IsAnyUnitInRange(Vector3 pos, int rangeMin, int range, eParty party, bool visibleOnly, bool enemy)
@@ -194,7 +194,7 @@ public class UnitManager : MonoBehaviour
    pos.z = -pos.x - pos.y;
   
    var list = new Unit[units.Length];
-   var num = 0;
+   var count = 0;
    
    for(var i=0; i<units.Length; i++)
      if(units[i])
@@ -205,23 +205,23 @@ public class UnitManager : MonoBehaviour
 
            if(dist<=range)
            {                     
-             list[num] = units[i];
-             num++;
+             list[count] = units[i];
+             count++;
            }
          }
 
-   if(num<1) return null;
+   if(count<1) return null;
    
-   var list2 = new Unit[num];
-   for(var i=0; i<num; i++) list2[i] = list[i];
+   var result = new Unit[count];
+   for(var i=0; i<count; i++) result[i] = list[i];
    
-   return list2;   
+   return result;   
  }
  
  public static Vector3[] GetUnitsPos(eParty party, bool enemy, Vector3 pos, int range, bool hero, bool woundedOnly, bool armed, eScroll scrollID)
  {
   var list = new Vector3[units.Length];
-  var num = 0;
+  var count = 0;
  
    for(var i=0; i<units.Length; i++)
      if(units[i])
@@ -234,16 +234,16 @@ public class UnitManager : MonoBehaviour
       			   if(!units[i].HasScroll(scrollID))
                     if(Map.Distance(units[i].pos, pos)<=range)
                     {
-                   	  list[num] = units[i].pos;
-                      num++;
+                   	  list[count] = units[i].pos;
+                      count++;
                     }
                             
-   if(num<1) return null;
+   if(count<1) return null;
    
-   var list2 = new Vector3[num];
-   for(var i=0; i<num; i++) list2[i] = list[i];
+   var result = new Vector3[count];
+   for(var i=0; i<count; i++) result[i] = list[i];
       
-   return list2;
+   return result;
  }
  
  public static Unit FindNearestUnit(Vector3 pos, eUnitType type, eParty party, bool enemy)
@@ -271,21 +271,21 @@ public class UnitManager : MonoBehaviour
    if(units==null) return null;
 
    var list = new Unit[units.Length];
-   var num = 0;
+   var count = 0;
    
    for(var i=0; i<units.Length; i++)
      if(units[i] && units[i].party==party && units[i].IsAlive())
      {
-       list[num] = units[i];
-       num++;
+       list[count] = units[i];
+       count++;
      }
    
-   if(num<1) return null;
+   if(count<1) return null;
    
-   var list2 = new Unit[num];
-   for(var i=0; i<num; i++) list2[i] = list[i];
+   var result = new Unit[count];
+   for(var i=0; i<count; i++) result[i] = list[i];
       
-   return list2;
+   return result;
  }
  
  public static Unit GetFirstAliveUnit(eParty party)
@@ -302,47 +302,47 @@ public class UnitManager : MonoBehaviour
  {
    if(units==null) return 0;
 
-   var num = 0;
+   var count = 0;
    
    for(var i=0; i<units.Length; i++)
      if(units[i] && units[i].party==party)
-      if(units[i].IsAlive() && !units[i].simple) num++;
+      if(units[i].IsAlive() && !units[i].simple) count++;
    
-   return num;
+   return count;
  }
  
  public static int CountAllUnits()
  {
    if(units==null) return 0;
 
-   var num = 0;
+   var count = 0;
    
    for(var i=0; i<units.Length; i++)
      if(units[i])
-      if(units[i].IsAlive() && !units[i].simple) num++;
+      if(units[i].IsAlive() && !units[i].simple) count++;
    
-   return num;
+   return count;
  }
  
  public static Unit[] GetActiveUnits(eParty party)
  {
   var list = new Unit[units.Length];
-  var num = 0;
+  var count = 0;
  
    for(var i=0; i<units.Length; i++)
      if(units[i])
       if(units[i].party==party && units[i].IsObstacle() && units[i].CanDoSomething())
      {
-       list[num] = units[i];
-       num++;
+       list[count] = units[i];
+       count++;
      }
 
-   if(num<1) return null;
+   if(count<1) return null;
    
-   var list2 = new Unit[num];
-   for(var i=0; i<num; i++) list2[i] = list[i];
+   var result = new Unit[count];
+   for(var i=0; i<count; i++) result[i] = list[i];
       
-   return list2;  
+   return result;  
  }
  
  public static void EndTurn()

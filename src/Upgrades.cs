@@ -36,10 +36,10 @@ public class Upgrades : MonoBehaviour
  
  void InitLocal()
  {
-   var num = CountUParams(transform);
-   if(num==0) Debug.LogError("Missing UParam children in UpgradesParam object");
+   var count = CountUParams(transform);
+   if(count==0) Debug.LogError("Missing UParam children in UpgradesParam object");
    
-   up = new UParam[num]; 
+   up = new UParam[count]; 
    var dummy = AddUParams(transform, 0);
  }
  

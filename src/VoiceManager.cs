@@ -71,10 +71,10 @@ public class VoiceManager : MonoBehaviour
 			return;
 		}
 		
-		GameObject obj = (GameObject)Instantiate (Resources.Load ("_PARAMETERS/VoiceManager"));
-		DontDestroyOnLoad (obj);
+		GameObject go = (GameObject)Instantiate (Resources.Load ("_PARAMETERS/VoiceManager"));
+		DontDestroyOnLoad (go);
 		
-		instance = (VoiceManager)obj.GetComponent (typeof(VoiceManager));
+		instance = (VoiceManager)go.GetComponent (typeof(VoiceManager));
 		instance.InitLocal ();
 	}
 	

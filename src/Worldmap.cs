@@ -69,8 +69,7 @@ public class Worldmap : Map {
   public static int CountNationFields(eNation n) {
     if (!wmInstance || nation == null) return 0;
     int k = 0;
-    int[] a = nation;
-	  for (int i = 0; i < a.Length; i++) if (a[i] == (int)n) k++;
+	  for (int i = 0; i < nation.Length; i++) if (nation[i] == (int)n) k++;
     return k;
   }
 	
